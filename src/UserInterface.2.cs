@@ -25,7 +25,7 @@ namespace UpdateTool
             try
             {
                 List<byte> cmd = new List<byte>();
-                cmd.Add((byte)BSL_CMD_Enum.BSL_CMD_SetAddress);
+                cmd.Add((byte)BSL_CMD_Enum.BSL_CMD_DataSetAddress);
                 // The sequence number is a byte, so it wraps from 255 to 0. Each command takes the
                 // next number, and responses are matched against it.
                 cmd.Add(txSeqNum++);
@@ -49,9 +49,9 @@ namespace UpdateTool
             {
                 List<byte> cmd = new List<byte>();
                 if (waitAck)
-                    cmd.Add((byte)BSL_CMD_Enum.BSL_CMD_DataSend);
+                    cmd.Add((byte)BSL_CMD_Enum.BSL_CMD_DataSendContAck);
                 else
-                    cmd.Add((byte)BSL_CMD_Enum.BSL_CMD_DataSendNoAck);
+                    cmd.Add((byte)BSL_CMD_Enum.BSL_CMD_DataSendCont);
                 cmd.Add(txSeqNum++);
                 cmd.Add((byte)data.Count());
                 cmd.AddRange(data);
@@ -375,7 +375,7 @@ namespace UpdateTool
                         }
 
                         //Download
-                        if (bslState == BSL_eState.BSL_S_APP_READY || bslState == BSL_eState.BSL_S_NONE || bslState == BSL_eState.BSL_S_BOOTLOADER)
+                        if (bslState == BSL_eState.BSL_S_APP_READY || bslState == BSL_eState.BSL_S_APP_ERROR || bslState == BSL_eState.BSL_S_BOOTLOADER)
                         {
                             // Any download already open is disabled before a new one is enabled,
                             // so the sequence always starts from a known state.
@@ -418,7 +418,7 @@ namespace UpdateTool
                             }
                             // Erasing and writing are only allowed once the device reports the
                             // bootloader state. The state requests above update bslState, and an
-                            // app that is still in APP_READY or NONE state is rejected here.
+                            // app that is still in APP_READY or APP_ERROR state is rejected here.
                             if (bslState != BSL_eState.BSL_S_BOOTLOADER)
                             {
                                 if (IsEnglish == false)

@@ -6,7 +6,6 @@ using Knx.Ets.Sdk.AddIns;
 //used namespaces
 using Knx.Ets.Sdk;
 using Knx.Ets.Sdk.Project;
-using Knx.Ets.Sdk.Logging;
 using Microsoft.Win32;
 using System.IO;
 using System.ComponentModel;

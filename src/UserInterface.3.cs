@@ -4,8 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.AddIn;
 using System.AddIn.Pipeline;
-using Knx.Ets.Sdk.SPIAddIns;
-using ets=Knx.Ets.Sdk.Controls;
 using System.Timers;
 using System.Collections.Generic;
 using System.Windows.Forms;

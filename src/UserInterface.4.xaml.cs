@@ -801,7 +801,7 @@ namespace UpdateTool
 
         // Translate a command, that consists of the specified bytes an check the result.
         // =================================================== 
-        private bool WriteReadCommand(byte[] txData, ref byte[] rxData, bool waitAnswer)
+        private bool WriteReadCommand(byte[] txData, ref byte[] rxData, bool waitAnswer = true)
         {
 
             // check maximal telegram length
@@ -1112,7 +1112,7 @@ namespace UpdateTool
             try
             {
                 List<byte> txData = new List<byte>();
-                txData.Add((byte)BSL_CMD_Enum.BSL_CMD_DataErase);
+                txData.Add((byte)BSL_CMD_Enum.BSL_CMD_EraseRequest);
                 // The current sequence number goes into the frame, and the counter is advanced
                 // even if the erase later fails. A retry therefore sends a new number.
                 txData.Add(this.txSeqNum++);

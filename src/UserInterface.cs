@@ -1,7 +1,6 @@
 using Knx.Ets.Common.Types;
 using Knx.Ets.Common.Types.Enumerations;
 using Knx.Ets.Sdk.AddIns.AddInViews;
-using Knx.Ets.Sdk.Communication;
 using Knx.Ets.Sdk.Network;
 using Knx.Ets.Sdk.Project;
 using Microsoft.VisualBasic;
@@ -14,7 +13,6 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using ToolKit;
-using ToolkitTypes;
 
 namespace UpdateTool
 {

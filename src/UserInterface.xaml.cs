@@ -12,8 +12,6 @@ using System.Windows.Controls;
 using System.Windows.Forms;
 using System.Threading;
 using ParserMemMap;
-using Parserco2;
-using Parser_CO2_2_gen;
 using Microsoft.VisualBasic;
 
 namespace UpdateTool
