@@ -43,7 +43,8 @@ namespace UpdateTool
                 "Bugfix: Sparmodus LEDs\nBugfix: Handbedienung Taste D bei Parallel CD\nOptimierung: Szene speichern\nVerbesserung: Erkennung eines Lastausfalls nun auch während dem Betrieb möglich",
                 "Verbesserung Lasttest/Kurzschlussfestigkeit\nNeu: Blinkverhalten für keine Last => Rote LED blinkt 4x",
                 "Bugfix: Sperre aktiv + Aus\nBugfix: Uhrzeitabh. Dimmen + Rückfall + Aus\nOptimierung des Lasttests für kapazitive Lasten / elektr. Traformatoren\nVerbesserung: Diagnose / Status-LEDs",
-                "Optimierung: direkte Tag/Nacht-Umschaltung\nBugfix: Uhrzeitabhängiges Dimmen während Sperre"
+                "Optimierung: direkte Tag/Nacht-Umschaltung\nBugfix: Uhrzeitabhängiges Dimmen während Sperre",
+                ""
             };
         /// <summary>
         /// English notes, in the same order as Fixes_DE.
@@ -55,7 +56,8 @@ namespace UpdateTool
                 "Bugfix: Economy mode LEDs\nBugfix: Manual operation key D at parallel CD\nImprovement: Save scene\nImprovement: Detection of load failure now also possible during operation\n",
                 "Improvement: Load test/short-circuit resistance\nNew: Flashing behaviour for no load => Red LED flashes 4x",
                 "Bugfix: Lock active + off\nBugfix: Time dimming + fallback + off\nOptimisation of load test for capacitive loads / electr. transformer\nImprovement: diagnosis / status LEDs",
-                "Optimisation: direct day/night switching\nBugfix: time-dependent dimming during lockout"
+                "Optimisation: direct day/night switching\nBugfix: time-dependent dimming during lockout",
+                ""
             };
     }
 }

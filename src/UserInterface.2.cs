@@ -443,12 +443,12 @@ namespace UpdateTool
                             }
 
                             int numBlocks = 0;
+                            // Reset for every download, as tmpByteCounter is before writing, so
+                            // that a second update does not show the write progress too low.
+                            maxBytesToDownload = 0;
                             foreach (CMemBlock bl in DownloadMemMap)
                             {
                                 numBlocks++;
-                                // maxBytesToDownload is added to here and is not reset in the
-                                // shown code. It needs to be zero before this runs, or the write
-                                // progress percentage comes out too low.
                                 maxBytesToDownload += (int)(bl.End - bl.Start) + 1;
                             }
 

@@ -698,9 +698,7 @@ namespace UpdateTool
                             }
                         }
 
-                        // Only four glass-light variants are listed in this branch, while the
-                        // application branch above also lists 40 and 4T.
-                        if (_device.Product.ToString().Contains("BE-GTL10") || _device.Product.ToString().Contains("BE-GTL1T") || _device.Product.ToString().Contains("BE-GTL20") || _device.Product.ToString().Contains("BE-GTL2T"))
+                        if (_device.Product.ToString().Contains("BE-GTL10") || _device.Product.ToString().Contains("BE-GTL1T") || _device.Product.ToString().Contains("BE-GTL20") || _device.Product.ToString().Contains("BE-GTL2T") || _device.Product.ToString().Contains("BE-GTL40") || _device.Product.ToString().Contains("BE-GTL4T"))
                         {
                             if (CheckBSLInfo_GlasLight() == false)
                             {
