@@ -87,16 +87,21 @@ namespace ParserMemMap
 		/// </summary>
 		public void checksum(List<string> fields)
 		{
-			string text = string.Join("", fields);
-			uint sum = 0U;
-			for (int i = 0; i < text.Length; i += 2)
-			{
-				sum += Convert.ToUInt32(text.Substring(i, 2), 16);
-			}
-			if ((sum & 255U) != 0U)
+			if ((this.checksum(HexBytes(string.Join("", fields))) & 255U) != 0U)
 			{
 				throw new ExcParserFormat(this.File, base.LineNumber, "Checksum error");
 			}
+		}
+
+		/// <summary>The bytes that a text of hex digit pairs stands for, e.g. "0A10" gives 0x0A, 0x10.</summary>
+		protected static byte[] HexBytes(string text)
+		{
+			byte[] bytes = new byte[text.Length / 2];
+			for (int i = 0; i < bytes.Length; i++)
+			{
+				bytes[i] = Convert.ToByte(text.Substring(i * 2, 2), 16);
+			}
+			return bytes;
 		}
 
 		public uint checksum(byte[] data)
@@ -180,13 +185,7 @@ namespace ParserMemMap
 				{
 					list.Insert(3, null);
 				}
-				List<byte> bytes = new List<byte>();
-				string hex = list[1] + list[2] + list[3];
-				for (int i = 0; i < hex.Length; i += 2)
-				{
-					bytes.Add(Convert.ToByte(hex.Substring(i, 2), 16));
-				}
-				if ((byte)~base.checksum(bytes.ToArray()) != Convert.ToByte(list[4], 16))
+				if ((byte)~base.checksum(HexBytes(list[1] + list[2] + list[3])) != Convert.ToByte(list[4], 16))
 				{
 					throw new ExcParserFormat(base.File, base.LineNumber, "Checksum error");
 				}
@@ -209,9 +208,10 @@ namespace ParserMemMap
 				if (list[0] == "S1" || list[0] == "S2" || list[0] == "S3")
 				{
 					uint address = Convert.ToUInt32(list[2], 16);
-					for (int i = 0; i < list[3].Length / 2; i++)
+					byte[] data = HexBytes(list[3] ?? "");
+					for (int i = 0; i < data.Length; i++)
 					{
-						this.MemMap[(uint)(address + i)] = Convert.ToByte(list[3].Substring(i * 2, 2), 16);
+						this.MemMap[(uint)(address + i)] = data[i];
 					}
 				}
 			}
