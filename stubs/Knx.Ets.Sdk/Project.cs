@@ -1,5 +1,6 @@
 // Stand-in for the ETS SDK: the project, its devices and the downloads that ETS runs.
-// Only the members that UpdateTool calls; a device keeps its properties and memory in memory.
+// Only the members that UpdateTool calls; a device keeps its properties, memory and what its
+// bootloader reports and receives in memory.
 using System;
 using System.Collections.Generic;
 using Knx.Ets.Sdk.Network;
@@ -54,5 +55,20 @@ namespace Knx.Ets.Sdk.Project
 
         /// <summary>Memory written over the bus, by address.</summary>
         public Dictionary<uint, byte> Memory { get; } = new Dictionary<uint, byte>();
+
+        /// <summary>
+        /// What the bootloader's ReadBslInfo answers: the 4-byte HW/SW key, then the maximal
+        /// telegram length (2 bytes, big-endian).
+        /// </summary>
+        public byte[] BootloaderInfo { get; set; }
+
+        /// <summary>What the bootloader's ReadAppInfo answers: the application version (2 bytes).</summary>
+        public byte[] ApplicationInfo { get; set; }
+
+        /// <summary>The bootloader state, a BSL_eState value; 3 (application active) at the start.</summary>
+        public byte BootloaderState { get; set; } = 3;
+
+        /// <summary>Firmware written through the bootloader, by address.</summary>
+        public Dictionary<uint, byte> Firmware { get; } = new Dictionary<uint, byte>();
     }
 }
