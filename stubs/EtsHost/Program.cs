@@ -1,6 +1,8 @@
 // Stand-in for ETS: builds a project with one device, loads the add-in and shows its panel in a
-// window, as ETS does for a device. Usage: EtsHost [product text], e.g. EtsHost SCN-BWM55.02
+// window, as ETS does for a device. Usage: EtsHost [product text [bootloader info as hex]], e.g.
+// EtsHost SCN-BWM55.02, or EtsHost SCN-SAFE.01 83000122000C for another product's key.
 using System;
+using System.Linq;
 using System.Windows;
 using Knx.Ets.Sdk.AddIns.AddInViews;
 using Knx.Ets.Sdk.Project;
@@ -33,6 +35,15 @@ namespace EtsHost
             }
             orderId[9] = 0x27;
             device.Properties[Tuple.Create((byte)0, (byte)15)] = orderId;
+
+            // The bootloader's info: the HW/SW key (by default SCN-BWM55's, 83 00 02 07) and the
+            // maximal telegram length, 12. The application version is the order ID's, 2.7; the
+            // mask version (object 0, property 83) is 07 05, which is read after an update.
+            string bootloaderInfo = args.Length > 1 ? args[1] : "83000207000C";
+            device.BootloaderInfo = Enumerable.Range(0, bootloaderInfo.Length / 2)
+                .Select(i => Convert.ToByte(bootloaderInfo.Substring(2 * i, 2), 16)).ToArray();
+            device.ApplicationInfo = new byte[] { 0x02, 0x07 };
+            device.Properties[Tuple.Create((byte)0, (byte)83)] = new byte[] { 0x07, 0x05 };
 
             UpdateToolAddIn addIn = new UpdateToolAddIn();
             addIn.Initialize(new InitializationContext { Project = project });
