@@ -65,9 +65,9 @@ namespace UpdateTool
         public List<string>
             Fixes_ENG = new List<string>()
             {
-                "New features: HCL / time-dependent dimming can be paused via Abs/Rel for a definable fallback time.Improvement: Optimisation of PWM control for lower power supply load\nImprovement: Optimisation of PWM control for lower power supply load",
-                "Bugfix: Flickering when reducing brightness\n parameterBugfix: Save scene",
-                "Bugfix: flashing of channel B and channel D when switching on the power supply for the 24V\nBugfix: Save scenes TW2\nBugfix: Relay status in master modeImprovement: Keep scene values: Values are taken over once after first programmingBugfix: HCL was not stopped when staircase lighting object was received",
+                "New features: HCL / time-dependent dimming can be paused via Abs/Rel for a definable fallback time.\nImprovement: Optimisation of PWM control for lower power supply load",
+                "Bugfix: Flickering when reducing brightness parameter\nBugfix: Save scene",
+                "Bugfix: flashing of channel B and channel D when switching on the power supply for the 24V\nBugfix: Save scenes TW2\nBugfix: Relay status in master mode\nImprovement: Keep scene values: Values are taken over once after first programming\nBugfix: HCL was not stopped when staircase lighting object was received",
 				"Improvement: Behaviour of on/off status objects\nImprovement: Conversion to TW colour space",
                 "Bugfix relay request master",
                 "Bugfix: TW2 sporadic error at HCL/Lock\nBugfix: switch-on value after bus voltage recovery\nImprovement: Save scenes",

@@ -50,7 +50,7 @@ namespace UpdateTool
                 "New hardware: updateable",
                 "Improvement: Adjustments for production",
                 "Improvement: evening twilight can now also be determined via elevation angle -6°\nBugfix: Offset of evening twilight was added up twice",
-                "Improvement: Scene control/control table: 'end at change\nImprovement: Sunrise/Sunset: Northern Regions\nImprovement: universal logic: comparator between for time across days, for weekdays across So -> Mo\nImprovement: Save values: Restart with new database download\nImprovement Day/Night: Startup\nImprovement day/night: Startup behaviour\nBugfix logic gate/inverter: send only OFF values\n",
+                "Improvement: Scene control/control table: 'end at change\nImprovement: Sunrise/Sunset: Northern Regions\nImprovement: universal logic: comparator between for time across days, for weekdays across So -> Mo\nImprovement: Save values: Restart with new database download\nImprovement day/night: Startup behaviour\nBugfix logic gate/inverter: send only OFF values\n",
 				"Improvement universal computer: output 3 with pulse input\nImprovement universal logic: cyclic sending with filter"
 			};
     }
