@@ -107,7 +107,7 @@ namespace ToolKit
 		{
 			if (RealBetween)
 			{
-				return lower.CompareTo(val) == -1 && upper.CompareTo(val) == 1;
+				return lower.CompareTo(val) < 0 && upper.CompareTo(val) > 0;
 			}
 			return lower.CompareTo(val) <= 0 && upper.CompareTo(val) >= 0;
 		}
@@ -581,7 +581,7 @@ namespace ParserMemMap
 
 		public override string WriteEnd()
 		{
-			return this.ProgStart + "\r\n" + this.EndBlock;
+			return (this.ProgStart == null ? "" : this.ProgStart + "\r\n") + this.EndBlock;
 		}
 
 		private uint writeOffset;
@@ -668,7 +668,7 @@ namespace ParserMemMap
 
 		public int CompareTo(object b)
 		{
-			return unchecked((int)(this.Start - (b as CMemBlock).Start));
+			return this.Start.CompareTo((b as CMemBlock).Start);
 		}
 
 		internal void Move(ulong NewStart)
