@@ -36,8 +36,8 @@ namespace UpdateTool
                     this.bslInfo_Save = new ParserMemMap.BSL_SBslInfo();
                     this.bslInfo_Save.DeSerialize(responseData, 0);
                     // The frame size is reset to the default first, so the value chosen here is
-                    // based only on this device's bootloader info and ignores any limit left from
-                    // an earlier device or from Connect.
+                    // based only on this device's bootloader info and on UseShortFrames, which
+                    // Connect sets for a gateway that allows only short frames.
                     this.MaxTelegramLen = 0xFFFF;
                     // The bootloader must accept at least 12-byte frames. A smaller maximum
                     // rejects the device before any firmware file is chosen.
@@ -716,6 +716,7 @@ namespace UpdateTool
                 else if (myAPDULength == 15)
                 {
                     MaxTelegramLen = 12;
+                    UseShortFrames = true;
                 }
 
 

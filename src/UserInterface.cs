@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
@@ -213,12 +214,11 @@ namespace UpdateTool
 
                 System.Net.WebRequest quelle = System.Net.WebRequest.Create(AppDownloadPage);
                 quelle.Credentials = System.Net.CredentialCache.DefaultCredentials;
-                System.Net.WebResponse antwort = quelle.GetResponse();
+                using (System.Net.WebResponse antwort = quelle.GetResponse())
                 using (Stream datenStrom = antwort.GetResponseStream())
                 {
                     AppSearchResult = new StreamReader(datenStrom).ReadToEnd();
                 }
-                antwort.Close();
 
                 // The release number is whatever sits between the search prefix and ".etsapp" on
                 // the download page; the first occurrence wins, so an older link placed earlier on
@@ -264,7 +264,7 @@ namespace UpdateTool
             {
                 Info_AppUpdate.Visibility = Visibility.Hidden;
                 btn_How_to_Update.Visibility = Visibility.Hidden;
-                Info_AppVersion.Content = ("App Version: " + AppVersion[0].ToString() + "." + AppVersion[1].ToString());
+                Info_AppVersion.Content = ("App Version: " + string.Join(".", AppVersion.Take(2)));
                 Info_AppVersion.Visibility = Visibility.Visible;
             }
         }

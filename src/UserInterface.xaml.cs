@@ -230,7 +230,7 @@ namespace UpdateTool
             catch
             {
                 Disconnect();
-
+                this.Info_Update.Content = IsEnglish ? "Update aborted!" : "Update fehlgeschlagen!";
             }
         }
 
