@@ -4,6 +4,7 @@ using Knx.Ets.Sdk.AddIns.AddInViews;
 using Knx.Ets.Sdk.Network;
 using Knx.Ets.Sdk.Project;
 using Microsoft.VisualBasic;
+using ParserMemMap;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -19,6 +20,43 @@ namespace UpdateTool
 {
     public partial class UserInterface : UserControl
     {
+        public static bool IsEnglish = false;
+
+        private static CParser.TextType ParserFileTyp = CParser.TextType.undefined;
+
+        public static string Default_Path_Help = "C:\\ProgramData\\KNX\\ETS5\\Apps\\AddIns\\ZENSABEX-A0096\\help";
+
+        public enum BSL_CMD_Enum
+        {
+            BSL_CMD_None = 0,
+            BSL_CMD_SwitchToBt = 1,
+            BSL_CMD_SwitchToApp = 2,
+            BSL_CMD_EnableDownloadRequest = 3,
+            BSL_CMD_CheckApp = 4,
+            BSL_CMD_StateRequest = 5,
+            BSL_CMD_DisableDownloadRequest = 6,
+            BSL_CMD_ReadBslInfo = 17,
+            BSL_CMD_ReadDevInfo = 18,
+            BSL_CMD_ReadAppInfo = 19,
+            BSL_CMD_ReadExchange = 20,
+            BSL_CMD_EraseRequest = 33,
+            BSL_CMD_DataSetAddress = 34,
+            BSL_CMD_DataSendCont = 35,
+            BSL_CMD_DataSendContAck = 36,
+            BSL_CMD_DataSendFillAck = 37,
+            BSL_CMD_Error = 255
+        }
+
+        public enum BSL_eState
+        {
+            BSL_S_APP_ERROR = 0,
+            BSL_S_APP_READY = 1,
+            BSL_S_BOOTLOADER = 2,
+            BSL_S_APP_ACTIVE = 3,
+            BSL_NUM_STATES = 4,
+            BSL_S_UNDEF = 255
+        }
+
         private Project _project;
         private Device _device;
         private IInitializationContext _initializationContext;
