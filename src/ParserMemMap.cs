@@ -120,7 +120,7 @@ namespace ParserMemMap
 		/// </summary>
 		public bool DecodeInfoStructures()
 		{
-			CMemBlock block = Enumerable.FirstOrDefault<CMemBlock>(this.MemMap, (CMemBlock bl) => bl.Start == this.BSL_PCtoolInfoAddr);
+			CMemBlock block = this.MemMap.FirstOrDefault(bl => bl.Start == this.BSL_PCtoolInfoAddr);
 			if (block == null || block.Block.Count < 8)
 			{
 				return false;
@@ -162,25 +162,24 @@ namespace ParserMemMap
 		public override List<string> Read_Fields()
 		{
 			List<string> list = new List<string>();
-			string text = base.PeekChars(4);
-			if (text == null || text.Length < 4)
+			string head = base.PeekChars(4);
+			if (head == null || head.Length < 4)
 			{
 				throw new ExcParserFormat(base.File, base.LineNumber, "Record too short");
 			}
-			if (text[0] != 'S')
+			if (head[0] != 'S')
 			{
-				throw new ExcParserFormat(base.File, base.LineNumber, string.Format("The first character of a line must be 'S'\nnot a '{0}'!", text[0]));
+				throw new ExcParserFormat(base.File, base.LineNumber, string.Format("The first character of a line must be 'S'\nnot a '{0}'!", head[0]));
 			}
 			try
 			{
-				int addressLength = AddressLength(text[1]);
-				int dataLength = Convert.ToInt32(text.Substring(2), 16) - addressLength - 1;
+				int addressLength = AddressLength(head[1]);
+				int dataLength = Convert.ToInt32(head.Substring(2), 16) - addressLength - 1;
 				base.FieldWidths = dataLength > 0
 					? new int[] { 2, 2, addressLength * 2, dataLength * 2, 2 }
 					: new int[] { 2, 2, addressLength * 2, 2 };
 				base.TextFieldType = FieldType.FixedWidth;
-				string[] array = base.ReadFields();
-				list.AddRange(array);
+				list.AddRange(base.ReadFields());
 				if (dataLength <= 0)
 				{
 					list.Insert(3, null);
@@ -274,7 +273,7 @@ namespace ParserMemMap
 					bl.End = address;
 					if (i + 1 < this.blocks.Count && this.blocks[i + 1].Start == (ulong)address + 1UL)
 					{
-						this.blocks[i] = new CMemBlock(bl.Start, Enumerable.ToList<byte>(Enumerable.Concat<byte>(bl.Block, this.blocks[i + 1].Block)));
+						this.blocks[i] = new CMemBlock(bl.Start, bl.Block.Concat(this.blocks[i + 1].Block).ToList());
 						this.blocks.RemoveAt(i + 1);
 						bl = this.blocks[i];
 					}
@@ -344,7 +343,7 @@ namespace ParserMemMap
 
 		public void DeSerialize(byte[] data, int offset)
 		{
-			this.HWSWkey = Enumerable.ToArray<byte>(Enumerable.Take<byte>(Enumerable.Skip<byte>(data, offset), 4));
+			this.HWSWkey = data.Skip(offset).Take(4).ToArray();
 			this.maxTelegramLen = (ushort)(data[offset + 4] << 8 | data[offset + 5]);
 		}
 	}
@@ -376,10 +375,10 @@ namespace ParserMemMap
 
 		public void DeSerialize(byte[] data, int offset)
 		{
-			this.HWSWkey = Enumerable.ToArray<byte>(Enumerable.Take<byte>(Enumerable.Skip<byte>(data, offset), 4));
+			this.HWSWkey = data.Skip(offset).Take(4).ToArray();
 			this.appVersion = (ushort)(data[offset + 4] << 8 | data[offset + 5]);
 			this.dataModulo = (ushort)(data[offset + 6] << 8 | data[offset + 7]);
-			this.appDescription = Enumerable.ToArray<byte>(Enumerable.Skip<byte>(data, offset + 8));
+			this.appDescription = data.Skip(offset + 8).ToArray();
 		}
 	}
 
@@ -387,83 +386,83 @@ namespace ParserMemMap
 	{
 		public static byte[] BigEndian(this object o)
 		{
-			byte[] array = null;
+			byte[] bytes = null;
 			if (o != null)
 			{
 				if (o is byte)
 				{
-					array = BitConverter.GetBytes((short)((byte)o));
+					bytes = BitConverter.GetBytes((short)((byte)o));
 				}
 				if (o is ushort)
 				{
-					array = BitConverter.GetBytes((ushort)o);
+					bytes = BitConverter.GetBytes((ushort)o);
 				}
 				if (o is uint)
 				{
-					array = BitConverter.GetBytes((uint)o);
+					bytes = BitConverter.GetBytes((uint)o);
 				}
 				if (o is ulong)
 				{
-					array = BitConverter.GetBytes((ulong)o);
+					bytes = BitConverter.GetBytes((ulong)o);
 				}
 				if (o is sbyte)
 				{
-					array = BitConverter.GetBytes((short)((sbyte)o));
+					bytes = BitConverter.GetBytes((short)((sbyte)o));
 				}
 				if (o is short)
 				{
-					array = BitConverter.GetBytes((short)o);
+					bytes = BitConverter.GetBytes((short)o);
 				}
 				if (o is int)
 				{
-					array = BitConverter.GetBytes((int)o);
+					bytes = BitConverter.GetBytes((int)o);
 				}
 				if (o is long)
 				{
-					array = BitConverter.GetBytes((long)o);
+					bytes = BitConverter.GetBytes((long)o);
 				}
 				if (o is byte?)
 				{
-					array = BitConverter.GetBytes((short)((byte?)o).Value);
+					bytes = BitConverter.GetBytes((short)((byte?)o).Value);
 				}
 				if (o is ushort?)
 				{
-					array = BitConverter.GetBytes(((ushort?)o).Value);
+					bytes = BitConverter.GetBytes(((ushort?)o).Value);
 				}
 				if (o is uint?)
 				{
-					array = BitConverter.GetBytes(((uint?)o).Value);
+					bytes = BitConverter.GetBytes(((uint?)o).Value);
 				}
 				if (o is ulong?)
 				{
-					array = BitConverter.GetBytes(((ulong?)o).Value);
+					bytes = BitConverter.GetBytes(((ulong?)o).Value);
 				}
 				if (o is sbyte?)
 				{
-					array = BitConverter.GetBytes((short)((sbyte?)o).Value);
+					bytes = BitConverter.GetBytes((short)((sbyte?)o).Value);
 				}
 				if (o is short?)
 				{
-					array = BitConverter.GetBytes(((short?)o).Value);
+					bytes = BitConverter.GetBytes(((short?)o).Value);
 				}
 				if (o is int?)
 				{
-					array = BitConverter.GetBytes(((int?)o).Value);
+					bytes = BitConverter.GetBytes(((int?)o).Value);
 				}
 				if (o is long?)
 				{
-					array = BitConverter.GetBytes(((long?)o).Value);
+					bytes = BitConverter.GetBytes(((long?)o).Value);
 				}
-				if (array == null)
+				if (bytes == null)
 				{
 					throw new NotImplementedException(o.GetType().ToString());
 				}
 				if (BitConverter.IsLittleEndian)
 				{
-					array = Enumerable.ToArray<byte>(Enumerable.Reverse<byte>(array));
+					bytes = bytes.Reverse().ToArray();
 				}
 			}
-			return array;
+			return bytes;
 		}
 	}
 
@@ -471,12 +470,12 @@ namespace ParserMemMap
 	{
 		public static ushort ComputeChecksum(byte[] Bytes)
 		{
-			ushort crc = CCrc16Ccitt.initialValue;
+			ushort crc = initialValue;
 			unchecked
 			{
 				foreach (byte b in Bytes)
 				{
-					crc = (ushort)((crc << 8) ^ CCrc16Ccitt.table[(crc >> 8) ^ (255 & b)]);
+					crc = (ushort)((crc << 8) ^ table[(crc >> 8) ^ (255 & b)]);
 				}
 				return crc;
 			}
@@ -484,23 +483,23 @@ namespace ParserMemMap
 
 		public static byte[] ComputeChecksumBytes(byte[] Bytes)
 		{
-			return CBigEndian.BigEndian(CCrc16Ccitt.ComputeChecksum(Bytes));
+			return CBigEndian.BigEndian(ComputeChecksum(Bytes));
 		}
 
 		private CCrc16Ccitt(InitialCrcValue InitialValue = InitialCrcValue.NonZero2)
 		{
-			CCrc16Ccitt.initialValue = (ushort)InitialValue;
+			initialValue = (ushort)InitialValue;
 			unchecked
 			{
-				for (int i = 0; i < CCrc16Ccitt.table.Length; i++)
+				for (int i = 0; i < table.Length; i++)
 				{
 					ushort value = 0;
 					ushort temp = (ushort)(i << 8);
 					for (int j = 0; j < 8; j++)
 					{
-						if (((value ^ temp) & 32768) != 0)
+						if (((value ^ temp) & 0x8000) != 0)
 						{
-							value = (ushort)((value << 1) ^ CCrc16Ccitt.poly);
+							value = (ushort)((value << 1) ^ poly);
 						}
 						else
 						{
@@ -508,31 +507,30 @@ namespace ParserMemMap
 						}
 						temp <<= 1;
 					}
-					CCrc16Ccitt.table[i] = value;
+					table[i] = value;
 				}
 			}
 		}
 
 		public static ushort Calc(byte[] data, InitialCrcValue InitialValue = InitialCrcValue.NonZero2)
 		{
-			ushort num = (ushort)InitialValue;
-			int num2 = Enumerable.Count<byte>(data);
-			for (int i = 0; i < num2; i++)
+			ushort crc = (ushort)InitialValue;
+			for (int i = 0; i < data.Length; i++)
 			{
 				unchecked
 				{
-					ushort num3 = (ushort)((int)(num >> 8) | (int)num << 8);
-					num3 ^= (ushort)data[i];
-					num3 ^= (ushort)((int)(num3 & 255) >> 4);
-					num3 ^= (ushort)((int)num3 << 12);
-					num3 ^= (ushort)((int)(num3 & 255) << 5);
-					num = num3;
+					ushort x = (ushort)(crc >> 8 | crc << 8);
+					x ^= data[i];
+					x ^= (ushort)((x & 0xFF) >> 4);
+					x ^= (ushort)(x << 12);
+					x ^= (ushort)((x & 0xFF) << 5);
+					crc = x;
 				}
 			}
-			return num;
+			return crc;
 		}
 
-		private const ushort poly = 4129;
+		private const ushort poly = 0x1021;
 
 		private static ushort[] table = new ushort[256];
 
@@ -543,34 +541,33 @@ namespace ParserMemMap
 
 	public sealed class CCrc32Stm
 	{
-		public static uint Calc(uint[] Data, uint Init = 4294967295U, uint Polynom = 79764919U)
+		public static uint Calc(uint[] Data, uint Init = uint.MaxValue, uint Polynom = 0x04C11DB7U)
 		{
-			uint num = Init;
-			foreach (uint num2 in Data)
+			uint crc = Init;
+			foreach (uint word in Data)
 			{
-				num = CCrc32Stm.CalcWord(num2, num, Polynom);
+				crc = CalcWord(word, crc, Polynom);
 			}
-			return num;
+			return crc;
 		}
 
-		public static uint CalcWord(uint Data, uint Init = 4294967295U, uint Polynom = 79764919U)
+		public static uint CalcWord(uint Data, uint Init = uint.MaxValue, uint Polynom = 0x04C11DB7U)
 		{
 			unchecked
 			{
-				uint num = Init ^ Data;
+				uint crc = Init ^ Data;
 				for (int i = 0; i < 32; i++)
 				{
-					uint num2 = num & 2147483648U;
-					if (0U < num2)
+					if ((crc & 0x80000000U) != 0U)
 					{
-						num = (uint)((int)(num << 1) ^ (int)Polynom);
+						crc = (crc << 1) ^ Polynom;
 					}
 					else
 					{
-						num <<= 1;
+						crc <<= 1;
 					}
 				}
-				return num;
+				return crc;
 			}
 		}
 	}
@@ -590,20 +587,19 @@ namespace ParserMemMap
 			List<string> list = new List<string>();
 			if (!base.EndOfData)
 			{
-				string text = base.PeekChars(3);
-				if (text == null)
+				string head = base.PeekChars(3);
+				if (head == null)
 				{
 					throw new ExcParserFormat(base.File, base.LineNumber, "No Lines anymore");
 				}
-				if (text[0] != ':')
+				if (head[0] != ':')
 				{
-					string errorLine = string.Format("The first character of a line must be ':'\nnot a '{0}'!", text[0]);
+					string errorLine = string.Format("The first character of a line must be ':'\nnot a '{0}'!", head[0]);
 					throw new ExcParserFormat(base.File, base.LineNumber, errorLine);
 				}
-				string s = text.Substring(1);
 				try
 				{
-					int length = Convert.ToInt32(s, 16);
+					int length = Convert.ToInt32(head.Substring(1), 16);
 					if (length == 0)
 					{
 						base.FieldWidths = new int[]
@@ -628,41 +624,41 @@ namespace ParserMemMap
 						};
 					}
 					base.TextFieldType = FieldType.FixedWidth;
-					string[] array = base.ReadFields();
-					list.Add(array[1]);
-					list.Add(array[2]);
-					list.Add(array[3]);
+					string[] fields = base.ReadFields();
+					list.Add(fields[1]);
+					list.Add(fields[2]);
+					list.Add(fields[3]);
 					if (length == 0)
 					{
 						list.Add(null);
-						list.Add(array[4]);
+						list.Add(fields[4]);
 					}
 					else
 					{
-						list.Add(array[4]);
-						list.Add(array[5]);
+						list.Add(fields[4]);
+						list.Add(fields[5]);
 					}
 					base.checksum(list);
 				}
-				catch (ArgumentException obj)
+				catch (ArgumentException ex)
 				{
-					throw new ExcParserFormat(base.File, base.LineNumber, obj);
+					throw new ExcParserFormat(base.File, base.LineNumber, ex);
 				}
-				catch (FormatException obj2)
+				catch (FormatException ex)
 				{
-					throw new ExcParserFormat(base.File, base.LineNumber, obj2);
+					throw new ExcParserFormat(base.File, base.LineNumber, ex);
 				}
-				catch (MalformedLineException obj3)
+				catch (MalformedLineException ex)
 				{
-					throw new ExcParserFormat(base.File, base.LineNumber, obj3);
+					throw new ExcParserFormat(base.File, base.LineNumber, ex);
 				}
 				catch (ExcParserFormat)
 				{
 					throw;
 				}
-				catch (Exception ex2)
+				catch (Exception ex)
 				{
-					throw new ExcParserFormat(base.File, base.LineNumber, ex2);
+					throw new ExcParserFormat(base.File, base.LineNumber, ex);
 				}
 			}
 			return list;
@@ -670,30 +666,26 @@ namespace ParserMemMap
 
 		public override void Fill()
 		{
-			uint num = 0U;
-			uint num2 = 0U;
-			uint num3 = 0U;
+			uint address = 0U;
+			uint linearBase = 0U;
+			uint segmentBase = 0U;
 			foreach (List<string> list in base.TextFile)
 			{
-				string text = list[2];
-				switch (text)
+				switch (list[2])
 				{
 				case "00":
-					num = num2 + num3 + Convert.ToUInt32(list[1], 16);
+					address = linearBase + segmentBase + Convert.ToUInt32(list[1], 16);
 					for (int i = 0; i < Convert.ToInt32(list[0], 16); i++)
 					{
-						unchecked
-						{
-							this.MemMap[(uint)((int)num + i)] = Convert.ToByte(list[3].Substring(i * 2, 2), 16);
-						}
+						this.MemMap[address + (uint)i] = Convert.ToByte(list[3].Substring(i * 2, 2), 16);
 					}
 					break;
 				case "02":
 					throw new ExcParserTyp(base.File, base.LineNumber, "Type 02 is not supported");
 				case "04":
-					num2 = Convert.ToUInt32(list[3], 16) * 65536U;
-					num3 = 0U;
-					num = num2;
+					linearBase = Convert.ToUInt32(list[3], 16) * 0x10000U;
+					segmentBase = 0U;
+					address = linearBase;
 					break;
 				case "05":
 					this.ProgStart = ":" + string.Join("", list);
@@ -704,41 +696,38 @@ namespace ParserMemMap
 
 		private string writeOffsetLine()
 		{
-			string text = ":";
+			string line = ":";
 			List<byte> list = new List<byte>();
 			list.Add(2);
 			list.Add(0);
 			list.Add(0);
 			list.Add(4);
 			list.AddRange(CBigEndian.BigEndian(this.writeOffset).Skip(2));
-			byte item = unchecked((byte)(~this.checksum(list.ToArray()) + 1U));
-			list.Add(item);
+			list.Add(unchecked((byte)(~this.checksum(list.ToArray()) + 1U)));
 			foreach (byte b in list)
 			{
-				text += string.Format("{0:X2}", b);
+				line += string.Format("{0:X2}", b);
 			}
-			text += Environment.NewLine;
-			return text;
+			line += Environment.NewLine;
+			return line;
 		}
 
 		public override string WriteLine(ulong Adr, byte[] Data)
 		{
 			string text = "";
-			uint num = (uint)((Adr & 4294901760UL) >> 16);
-			if (num != this.writeOffset)
+			uint upperAddress = (uint)((Adr & 0xFFFF0000UL) >> 16);
+			if (upperAddress != this.writeOffset)
 			{
-				this.writeOffset = num;
+				this.writeOffset = upperAddress;
 				text = this.writeOffsetLine();
 			}
 			text += ":";
 			List<byte> list = new List<byte>();
-			int count = Enumerable.Count<byte>(Data);
-			list.Add((byte)count);
+			list.Add((byte)Data.Length);
 			list.AddRange(CBigEndian.BigEndian(Adr).Skip(6));
 			list.Add(0);
 			list.AddRange(Data);
-			byte item = unchecked((byte)(~this.checksum(list.ToArray()) + 1U));
-			list.Add(item);
+			list.Add(unchecked((byte)(~this.checksum(list.ToArray()) + 1U)));
 			foreach (byte b in list)
 			{
 				text += string.Format("{0:X2}", b);
@@ -840,7 +829,7 @@ namespace ParserMemMap
 
 		internal void Move(ulong NewStart)
 		{
-			ulong num = 0UL;
+			ulong distance = 0UL;
 			try
 			{
 				if (this.startIsSet && this.endIsSet)
@@ -848,15 +837,15 @@ namespace ParserMemMap
 					bool upward = NewStart >= this.start;
 					unchecked
 					{
-						num = NewStart - this.start;
+						distance = NewStart - this.start;
 						this.start = NewStart;
 					}
-					ulong num2 = this.end;
+					ulong oldEnd = this.end;
 					unchecked
 					{
-						this.end += num;
+						this.end += distance;
 					}
-					if (upward && this.end < num2)
+					if (upward && this.end < oldEnd)
 					{
 						throw new OverflowException("UInt64 Overflow");
 					}
@@ -864,7 +853,7 @@ namespace ParserMemMap
 			}
 			catch (OverflowException ex)
 			{
-				throw new OverflowException(string.Format("CMemBlock Move OutOfRange: Block from: 0x{0:X16} to: 0x{1:X16} Move to: 0x{2:X16}", unchecked(this.start - num), this.end, NewStart), ex);
+				throw new OverflowException(string.Format("CMemBlock Move OutOfRange: Block from: 0x{0:X16} to: 0x{1:X16} Move to: 0x{2:X16}", unchecked(this.start - distance), this.end, NewStart), ex);
 			}
 		}
 

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 
 namespace ToolKit
 {
@@ -19,7 +18,7 @@ namespace ToolKit.Encryption
 {
 	public class CCrypt
 	{
-		public CCrypt.eAlgos algo;
+		public eAlgos algo;
 
 		public int index;
 
@@ -33,7 +32,7 @@ namespace ToolKit.Encryption
 			}
 			private set
 			{
-				if (value >= Enumerable.Count<byte>(this.Key))
+				if (value >= this.Key.Length)
 				{
 					this.index = 0;
 					return;
@@ -42,7 +41,7 @@ namespace ToolKit.Encryption
 			}
 		}
 
-		public CCrypt(byte[] key, CCrypt.eAlgos algo = CCrypt.eAlgos.XORkey)
+		public CCrypt(byte[] key, eAlgos algo = eAlgos.XORkey)
 		{
 			this.Key = key;
 			this.algo = algo;
@@ -60,50 +59,50 @@ namespace ToolKit.Encryption
 
 		public byte[] Crypt(byte[] data, ulong address)
 		{
-			byte[] array = new byte[Enumerable.Count<byte>(data)];
-			for (ulong num = 0UL; num < (ulong)Enumerable.Count<byte>(data); num += 1UL)
+			byte[] result = new byte[data.Length];
+			for (int i = 0; i < data.Length; i++)
 			{
-				byte b = this.Key[address++ % (ulong)Enumerable.Count<byte>(this.Key)];
-				array[num] = (byte)(data[num] ^ b);
+				byte keyByte = this.Key[address++ % (ulong)this.Key.Length];
+				result[i] = (byte)(data[i] ^ keyByte);
 			}
-			return array;
+			return result;
 		}
 
 		public byte[] CryptIndex(byte[] data, ulong address)
 		{
-			byte[] array = new byte[Enumerable.Count<byte>(data)];
-			for (ulong num = 0UL; num < (ulong)Enumerable.Count<byte>(data); num += 1UL)
+			byte[] result = new byte[data.Length];
+			for (int i = 0; i < data.Length; i++)
 			{
-				byte b = this.Key[this.Index++];
-				array[num] = (byte)(data[num] ^ b);
-				this.index %= Enumerable.Count<byte>(this.Key);
+				byte keyByte = this.Key[this.Index++];
+				result[i] = (byte)(data[i] ^ keyByte);
+				this.index %= this.Key.Length;
 			}
-			return array;
+			return result;
 		}
 
 		public byte[] CryptWithAddr(byte[] data, ulong address)
 		{
-			byte[] array = new byte[Enumerable.Count<byte>(data)];
-			for (ulong num = 0UL; num < (ulong)Enumerable.Count<byte>(data); num += 1UL)
+			byte[] result = new byte[data.Length];
+			for (int i = 0; i < data.Length; i++)
 			{
-				byte b = this.Key[address % (ulong)Enumerable.Count<byte>(this.Key)];
-				array[num] = (byte)(data[num] ^ b ^ (byte)address ^ (byte)(address >> 8));
+				byte keyByte = this.Key[address % (ulong)this.Key.Length];
+				result[i] = (byte)(data[i] ^ keyByte ^ (byte)address ^ (byte)(address >> 8));
 				address += 1UL;
 			}
-			return array;
+			return result;
 		}
 
 		public byte[] CryptWithAddrIndex(byte[] data, ulong address)
 		{
-			byte[] array = new byte[Enumerable.Count<byte>(data)];
-			for (ulong num = 0UL; num < (ulong)Enumerable.Count<byte>(data); num += 1UL)
+			byte[] result = new byte[data.Length];
+			for (int i = 0; i < data.Length; i++)
 			{
-				byte b = this.Key[this.index++];
-				array[num] = (byte)(data[num] ^ b ^ (byte)address);
+				byte keyByte = this.Key[this.index++];
+				result[i] = (byte)(data[i] ^ keyByte ^ (byte)address);
 				address += 1UL;
-				this.index %= Enumerable.Count<byte>(this.Key);
+				this.index %= this.Key.Length;
 			}
-			return array;
+			return result;
 		}
 
 		public enum eAlgos

@@ -35,16 +35,16 @@ namespace UpdateTool
             BSL_CMD_CheckApp = 4,
             BSL_CMD_StateRequest = 5,
             BSL_CMD_DisableDownloadRequest = 6,
-            BSL_CMD_ReadBslInfo = 17,
-            BSL_CMD_ReadDevInfo = 18,
-            BSL_CMD_ReadAppInfo = 19,
-            BSL_CMD_ReadExchange = 20,
-            BSL_CMD_EraseRequest = 33,
-            BSL_CMD_DataSetAddress = 34,
-            BSL_CMD_DataSendCont = 35,
-            BSL_CMD_DataSendContAck = 36,
-            BSL_CMD_DataSendFillAck = 37,
-            BSL_CMD_Error = 255
+            BSL_CMD_ReadBslInfo = 0x11,
+            BSL_CMD_ReadDevInfo = 0x12,
+            BSL_CMD_ReadAppInfo = 0x13,
+            BSL_CMD_ReadExchange = 0x14,
+            BSL_CMD_EraseRequest = 0x21,
+            BSL_CMD_DataSetAddress = 0x22,
+            BSL_CMD_DataSendCont = 0x23,
+            BSL_CMD_DataSendContAck = 0x24,
+            BSL_CMD_DataSendFillAck = 0x25,
+            BSL_CMD_Error = 0xFF
         }
 
         public enum BSL_eState
@@ -54,7 +54,7 @@ namespace UpdateTool
             BSL_S_BOOTLOADER = 2,
             BSL_S_APP_ACTIVE = 3,
             BSL_NUM_STATES = 4,
-            BSL_S_UNDEF = 255
+            BSL_S_UNDEF = 0xFF
         }
 
         private Project _project;

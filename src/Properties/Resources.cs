@@ -25,12 +25,12 @@ namespace UpdateTool.Properties
 		{
 			get
 			{
-				if (UpdateTool.Properties.Resources.resourceMan == null)
+				if (resourceMan == null)
 				{
-					ResourceManager resourceManager = new ResourceManager("UpdateTool.Properties.Resources", typeof(UpdateTool.Properties.Resources).Assembly);
-					UpdateTool.Properties.Resources.resourceMan = resourceManager;
+					ResourceManager resourceManager = new ResourceManager("UpdateTool.Properties.Resources", typeof(Resources).Assembly);
+					resourceMan = resourceManager;
 				}
-				return UpdateTool.Properties.Resources.resourceMan;
+				return resourceMan;
 			}
 		}
 
@@ -39,11 +39,11 @@ namespace UpdateTool.Properties
 		{
 			get
 			{
-				return UpdateTool.Properties.Resources.resourceCulture;
+				return resourceCulture;
 			}
 			set
 			{
-				UpdateTool.Properties.Resources.resourceCulture = value;
+				resourceCulture = value;
 			}
 		}
 	}

@@ -13,7 +13,7 @@ namespace UpdateTool.Properties
 		{
 			get
 			{
-				return UpdateTool.Properties.Settings.defaultInstance;
+				return defaultInstance;
 			}
 		}
 
