@@ -680,12 +680,11 @@ namespace UpdateTool
         }
         public byte[] SendAndReceive(byte[] data)
         {
-            Byte a = 0;
             byte[] myData = null;
             // Function properties are invoked on object index 0, so UpdateProperty must name the
             // bootloader property in that object. The reply buffer is filled by the SDK call and
             // may come back null.
-            _devManagement.InvokeFunctionProperty(a, this.UpdateProperty, data, ref myData);
+            _devManagement.InvokeFunctionProperty(0, this.UpdateProperty, data, ref myData);
             return myData;
 
         }
@@ -697,9 +696,7 @@ namespace UpdateTool
             {
                 _NetManagement = _project.Root.CreateNetworkManagement();
 
-                // The starting value 15 is replaced immediately by the gateway's APDU length.
-                int myAPDULength = 15;
-                myAPDULength = this._NetManagement.LocalGatewayConfiguration.ApduLength;
+                int myAPDULength = this._NetManagement.LocalGatewayConfiguration.ApduLength;
 
 
                 // The network management is created before the device connection, so the catch
@@ -722,10 +719,8 @@ namespace UpdateTool
 
                 return 0;
             }
-            catch (Exception myException)
+            catch
             {
-                string myError = myException.Message;
-
                 if (_NetManagement != null)
                 {
                     _NetManagement.Dispose();
@@ -746,16 +741,14 @@ namespace UpdateTool
         }
         public void Send(byte[] data)
         {
-            Byte a = 0;
             byte[] myData = null;
-            _devManagement.InvokeFunctionProperty(a, this.UpdateProperty, data, ref myData);
+            _devManagement.InvokeFunctionProperty(0, this.UpdateProperty, data, ref myData);
 
         }
         public byte[] Read(byte[] data)
         {
-            Byte a = 0;
             byte[] myData = null;
-            _devManagement.ReadFunctionProperty(a, this.UpdateProperty, data, ref myData);
+            _devManagement.ReadFunctionProperty(0, this.UpdateProperty, data, ref myData);
             return myData;
 
         }
@@ -951,7 +944,7 @@ namespace UpdateTool
 
                 // Only info commands, those with bit 0x10 set, are handled; any other ID skips the
                 // loop and returns false from the fall-through below.
-                if (((byte)infoCmdID & 0x10) != 0)
+                if (((byte)infoCmdID & BSL_CMD_READ_INFO_MASK) != 0)
                 {
                     byte[] txData = new byte[2];
                     byte LastSequenceNumber = 0;
@@ -978,7 +971,7 @@ namespace UpdateTool
                                 responseData = rxData;
                                 return true;
                             }
-                            else if (((rxData[0] & 0x80) != 0) && ((rxData[0] & 0x10) != 0)) // Info-State but not Frame>255 Frame 
+                            else if (((rxData[0] & 0x80) != 0) && ((rxData[0] & BSL_CMD_READ_INFO_MASK) != 0)) // Info-State but not Frame>255 Frame 
                             {
                                 // Response packet: 
                                 // SitcCmdID	(1 Byte)
@@ -1055,7 +1048,7 @@ namespace UpdateTool
             {
                 // Only control commands are sent here, meaning IDs with neither bit 0x10 nor bit
                 // 0x20 set. Any other ID returns false without touching the bus.
-                if (((byte)ctrlCmdID & 0x30) == 0)
+                if (((byte)ctrlCmdID & (BSL_CMD_READ_INFO_MASK | BSL_CMD_DOWNLOAD_MASK)) == 0)
                 {
                     byte[] txData = new byte[1];
                     txData[0] = (byte)ctrlCmdID;
@@ -1077,7 +1070,7 @@ namespace UpdateTool
                             {
                                 // Only state values 0 to 3 are stored. A larger value is taken as
                                 // an invalid answer, and bslState keeps its old value.
-                                if (rxData[1] < (byte)4)
+                                if (rxData[1] < (byte)BSL_eState.BSL_NUM_STATES)
                                 {
                                     this.bslState = (BSL_eState)rxData[1];
                                     if (ctrlCmdID == BSL_CMD_Enum.BSL_CMD_EnableDownloadRequest)

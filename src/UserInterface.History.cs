@@ -784,11 +784,9 @@ namespace UpdateTool
 					}
 				}
 			}
-			catch (Exception er)
+			catch
 			{
-				// The message is read and nothing else is done with it. The user sees no error,
-				// and the table keeps its previous binding.
-				string msg = er.Message;
+				// The user sees no error, and the table keeps its previous binding.
 			}
 
 		}

@@ -15,7 +15,7 @@ using System.IO.Ports;
 
 namespace UpdateTool
 {
-    public partial class UserInterface : UserControl, IComponentConnector
+    public partial class UserInterface : UserControl
     {
         #region Info Update - LED 4-fach
 

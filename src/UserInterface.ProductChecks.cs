@@ -27,7 +27,7 @@ namespace UpdateTool
                 byte[] data = null;
                 // A false return from the read command aborts before anything is stored.
                 // bslInfo_Save and MaxTelegramLen then keep their values from any earlier call.
-                if (!BSL_GetInfoCmd(UserInterface.BSL_CMD_Enum.BSL_CMD_ReadBslInfo, ref data))
+                if (!BSL_GetInfoCmd(BSL_CMD_Enum.BSL_CMD_ReadBslInfo, ref data))
                 {
                     return false;
                 }
@@ -202,7 +202,7 @@ namespace UpdateTool
             {
                 byte[] data = null;
                 // A failed read leaves bslInfo_Save and MaxTelegramLen untouched.
-                if (!BSL_GetInfoCmd(UserInterface.BSL_CMD_Enum.BSL_CMD_ReadBslInfo, ref data))
+                if (!BSL_GetInfoCmd(BSL_CMD_Enum.BSL_CMD_ReadBslInfo, ref data))
                 {
                     return false;
                 }
@@ -310,7 +310,7 @@ namespace UpdateTool
             try
             {
                 byte[] data = null;
-                if (!BSL_GetInfoCmd(UserInterface.BSL_CMD_Enum.BSL_CMD_ReadBslInfo, ref data))
+                if (!BSL_GetInfoCmd(BSL_CMD_Enum.BSL_CMD_ReadBslInfo, ref data))
                 {
                     return false;
                 }
@@ -377,7 +377,7 @@ namespace UpdateTool
             try
             {
                 byte[] data = null;
-                if (!BSL_GetInfoCmd(UserInterface.BSL_CMD_Enum.BSL_CMD_ReadBslInfo, ref data))
+                if (!BSL_GetInfoCmd(BSL_CMD_Enum.BSL_CMD_ReadBslInfo, ref data))
                 {
                     return false;
                 }
@@ -466,7 +466,7 @@ namespace UpdateTool
             try
             {
                 byte[] data = null;
-                if (!BSL_GetInfoCmd(UserInterface.BSL_CMD_Enum.BSL_CMD_ReadBslInfo, ref data))
+                if (!BSL_GetInfoCmd(BSL_CMD_Enum.BSL_CMD_ReadBslInfo, ref data))
                 {
                     return false;
                 }
@@ -569,7 +569,7 @@ namespace UpdateTool
             try
             {
                 byte[] data = null;
-                if (!BSL_GetInfoCmd(UserInterface.BSL_CMD_Enum.BSL_CMD_ReadBslInfo, ref data))
+                if (!BSL_GetInfoCmd(BSL_CMD_Enum.BSL_CMD_ReadBslInfo, ref data))
                 {
                     return false;
                 }
@@ -672,7 +672,7 @@ namespace UpdateTool
             try
             {
                 byte[] data = null;
-                if (!BSL_GetInfoCmd(UserInterface.BSL_CMD_Enum.BSL_CMD_ReadBslInfo, ref data))
+                if (!BSL_GetInfoCmd(BSL_CMD_Enum.BSL_CMD_ReadBslInfo, ref data))
                 {
                     return false;
                 }

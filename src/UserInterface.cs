@@ -495,7 +495,7 @@ namespace UpdateTool
                     }
                 }
                 // This product skips the description check and accepts any file that parsed.
-                if (((Device)_device).Product.ToString().Contains("AKD-0424R2.02"))
+                if (_device.Product.ToString().Contains("AKD-0424R2.02"))
                 {
                     Firmware_hex.Content = SoftwareVersion;
                     FileReadReady = true;
@@ -514,12 +514,12 @@ namespace UpdateTool
                 // The order of these checks matters: the first product that matches decides which
                 // rule applies, and the presence detectors need an exact description match rather
                 // than Contains.
-                if (((Device)_device).Product.ToString().Contains("SCN-G360D3.03") ||
-                    ((Device)_device).Product.ToString().Contains("SCN-G360K3.03") ||
-                    ((Device)_device).Product.ToString().Contains("SCN-P360D3.03") ||
-                    ((Device)_device).Product.ToString().Contains("SCN-P360K3.03") ||
-                    ((Device)_device).Product.ToString().Contains("SCN-P360D4.03") ||
-                    ((Device)_device).Product.ToString().Contains("SCN-P360K4.03"))
+                if (_device.Product.ToString().Contains("SCN-G360D3.03") ||
+                    _device.Product.ToString().Contains("SCN-G360K3.03") ||
+                    _device.Product.ToString().Contains("SCN-P360D3.03") ||
+                    _device.Product.ToString().Contains("SCN-P360K3.03") ||
+                    _device.Product.ToString().Contains("SCN-P360D4.03") ||
+                    _device.Product.ToString().Contains("SCN-P360K4.03"))
                 {
                     if (SoftwareString == Praesenz_Device_Info_Firmware_File)
                     {
@@ -545,10 +545,10 @@ namespace UpdateTool
                 // The variants with a T are tested before the plain ones. Their expected name
                 // "SCN-BWM55T" also contains "SCN-BWM55", so doing the plain check first would
                 // accept the wrong file.
-                if (((Device)_device).Product.ToString().Contains("SCN-BWM55T.02") ||
-                    ((Device)_device).Product.ToString().Contains("SCN-BWM55T.G2")||
-                    ((Device)_device).Product.ToString().Contains("SCN-BWM60T.02") ||
-                    ((Device)_device).Product.ToString().Contains("SCN-BWM63T.G2"))
+                if (_device.Product.ToString().Contains("SCN-BWM55T.02") ||
+                    _device.Product.ToString().Contains("SCN-BWM55T.G2")||
+                    _device.Product.ToString().Contains("SCN-BWM60T.02") ||
+                    _device.Product.ToString().Contains("SCN-BWM63T.G2"))
                 {
                     if (SoftwareString.Contains(BWM_T_Device_Info_Firmware_File))
                     {
@@ -571,10 +571,10 @@ namespace UpdateTool
                         return false;
                     }
                 }
-                if (((Device)_device).Product.ToString().Contains("SCN-BWM55.02") ||
-                    ((Device)_device).Product.ToString().Contains("SCN-BWM55.G2") ||
-                    ((Device)_device).Product.ToString().Contains("SCN-BWM60.02") ||
-                    ((Device)_device).Product.ToString().Contains("SCN-BWM63.G2"))
+                if (_device.Product.ToString().Contains("SCN-BWM55.02") ||
+                    _device.Product.ToString().Contains("SCN-BWM55.G2") ||
+                    _device.Product.ToString().Contains("SCN-BWM60.02") ||
+                    _device.Product.ToString().Contains("SCN-BWM63.G2"))
                 {
                     // Contains also accepts a "SCN-BWM55T" description here, so for these products
                     // a T-variant file is not rejected.
@@ -603,17 +603,17 @@ namespace UpdateTool
                 // The room controllers need descriptions that are specific to each product family.
                 // A product in this group that matches none of the inner branches returns false
                 // without any message.
-                if (((Device)_device).Product.ToString().Contains("SCN-TFS55") ||
-                    ((Device)_device).Product.ToString().Contains("SCN-TFS63") ||
-                    ((Device)_device).Product.ToString().Contains("SCN-RTR55S") ||
-                    ((Device)_device).Product.ToString().Contains("SCN-RTR63S") ||
-                    ((Device)_device).Product.ToString().Contains("SCN-RTN55S") ||
-                    ((Device)_device).Product.ToString().Contains("SCN-RTN63S") ||
-                    ((Device)_device).Product.ToString().Contains("SCN-RTR55O") ||
-                    ((Device)_device).Product.ToString().Contains("SCN-RTR63O"))
+                if (_device.Product.ToString().Contains("SCN-TFS55") ||
+                    _device.Product.ToString().Contains("SCN-TFS63") ||
+                    _device.Product.ToString().Contains("SCN-RTR55S") ||
+                    _device.Product.ToString().Contains("SCN-RTR63S") ||
+                    _device.Product.ToString().Contains("SCN-RTN55S") ||
+                    _device.Product.ToString().Contains("SCN-RTN63S") ||
+                    _device.Product.ToString().Contains("SCN-RTR55O") ||
+                    _device.Product.ToString().Contains("SCN-RTR63O"))
                 {
-                    if (((Device)_device).Product.ToString().Contains("SCN-TFS55") ||
-                        ((Device)_device).Product.ToString().Contains("SCN-TFS63"))
+                    if (_device.Product.ToString().Contains("SCN-TFS55") ||
+                        _device.Product.ToString().Contains("SCN-TFS63"))
                     {
                         if (SoftwareString.Contains(SCN_TFS_Info_Firmware_File))
                         {
@@ -636,8 +636,8 @@ namespace UpdateTool
                             return false;
                         }
                     }
-                    else if (((Device)_device).Product.ToString().Contains("SCN-RTR55S") ||
-                        ((Device)_device).Product.ToString().Contains("SCN-RTR63S"))
+                    else if (_device.Product.ToString().Contains("SCN-RTR55S") ||
+                        _device.Product.ToString().Contains("SCN-RTR63S"))
                     {
                         if (SoftwareString.Contains(SCN_RTR_Smart_Info_Firmware_File))
                         {
@@ -660,8 +660,8 @@ namespace UpdateTool
                             return false;
                         }
                     }
-                    else if (((Device)_device).Product.ToString().Contains("SCN-RTN55S") ||
-                        ((Device)_device).Product.ToString().Contains("SCN-RTN63S"))
+                    else if (_device.Product.ToString().Contains("SCN-RTN55S") ||
+                        _device.Product.ToString().Contains("SCN-RTN63S"))
                     {
                         if (SoftwareString.Contains(SCN_RTR_Smart_Neben_Info_Firmware_File))
                         {
@@ -684,8 +684,8 @@ namespace UpdateTool
                             return false;
                         }
                     }
-                    else if (((Device)_device).Product.ToString().Contains("SCN-RTR55O") ||
-                        ((Device)_device).Product.ToString().Contains("SCN-RTR63O"))
+                    else if (_device.Product.ToString().Contains("SCN-RTR55O") ||
+                        _device.Product.ToString().Contains("SCN-RTR63O"))
                     {
                         if (SoftwareString.Contains(SCN_RTR_Objekt_Info_Firmware_File))
                         {
@@ -719,7 +719,7 @@ namespace UpdateTool
                     // the product name; both branches mark the file as ready. Because an empty
                     // string is contained in every name, an empty description always takes the
                     // first branch.
-                    if (((Device)_device).Product.ToString().Contains(SoftwareString))
+                    if (_device.Product.ToString().Contains(SoftwareString))
                     {
                         Firmware_hex.Content = SoftwareVersion;
                         FileReadReady = true;

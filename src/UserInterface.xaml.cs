@@ -36,9 +36,9 @@ namespace UpdateTool
                 if (Last_State == false)
                 {
                     this.Info_Download.Visibility = System.Windows.Visibility.Visible;
-                    string Test = e.Result.ToString();
-                    this.Info_Download.Content = Test;
-                    if (Test.Contains("Error"))
+                    string result = e.Result.ToString();
+                    this.Info_Download.Content = result;
+                    if (result.Contains("Error"))
                     {
                         this.btn_Update.Visibility = System.Windows.Visibility.Hidden;
                         this.cb_Application_Download.Visibility = System.Windows.Visibility.Hidden;
@@ -85,8 +85,7 @@ namespace UpdateTool
         public void DownloadProgress(object sender, ProgressChangedEventArgs e)
         {
             this.Info_Download.Visibility = System.Windows.Visibility.Visible;
-            string test = e.UserState.ToString();
-            this.Info_Download.Content = test;
+            this.Info_Download.Content = e.UserState.ToString();
             this.ProgressBar.Value = e.ProgressPercentage;
 
             // The checkbox is sampled on every report, so the last state before completion decides
@@ -159,8 +158,7 @@ namespace UpdateTool
                         // A new byte array holds zeros, so this writes a single 0x00 to data
                         // address 0x4000.
                         byte[] LoadState = new byte[0x01];
-                        UInt32 Str = 0x4000;
-                        this._devManagement.WriteMemory(Knx.Ets.Sdk.Network.ResourceAddressSpace.Data, Str, LoadState, null, Knx.Ets.Sdk.Network.WriteOptions.DefaultWrite);
+                        this._devManagement.WriteMemory(Knx.Ets.Sdk.Network.ResourceAddressSpace.Data, 0x4000, LoadState, null, Knx.Ets.Sdk.Network.WriteOptions.DefaultWrite);
 
                         Disconnect();
                         System.Threading.Thread.Sleep(100);
@@ -190,11 +188,9 @@ namespace UpdateTool
                     }
                 }
             }
-            catch (Exception ex)
+            catch
             {
-                string Error = ex.Message;
                 Disconnect();
-                Error += "zzz";
             }
         }
 
