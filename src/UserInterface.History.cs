@@ -68,12 +68,11 @@ namespace UpdateTool
 
 
 					{
-						History_LED_Controller_R3x cb = new History_LED_Controller_R3x();
+						History_LED_Controller_R3x releases = new History_LED_Controller_R3x();
 
-						List<int> rr = cb.Revision;
-						List<CurrentUsedHistory> demo2 = new List<CurrentUsedHistory>();
+						List<CurrentUsedHistory> newerReleases = new List<CurrentUsedHistory>();
 
-						foreach (int r in rr)
+						foreach (int r in releases.Revision)
 						{
 							// The installed firmware is a double and r is an int, so r is widened
 							// for the comparison. Equal is excluded. With installed 23 and
@@ -84,11 +83,11 @@ namespace UpdateTool
 								// English is used only when IsEnglish is true.
 								if (IsEnglish == false)
 								{
-									demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_DE[i] });
+									newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_DE[i] });
 								}
 								else
 								{
-									demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_ENG[i] });
+									newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_ENG[i] });
 								}
 							}
 							i++;
@@ -96,10 +95,10 @@ namespace UpdateTool
 
 
 						// A freshly built list replaces the binding on every call, so entries
-						// never pile up across devices. Rows appear in the order of cb.Revision.
+						// never pile up across devices. Rows appear in the order of releases.Revision.
 						// If no revision is newer than the installed firmware, an empty list is
 						// bound and the table is cleared.
-						history.ItemsSource = demo2;
+						history.ItemsSource = newerReleases;
 
 					}
 					else if (   (bslInfo_Save.HWSWkey[0] == LED_2fach_UP_R4x_5326_HWSWKey[0] && bslInfo_Save.HWSWkey[1] == LED_2fach_UP_R4x_5326_HWSWKey[1] && bslInfo_Save.HWSWkey[2] == LED_2fach_UP_R4x_5326_HWSWKey[2] && bslInfo_Save.HWSWkey[3] == LED_2fach_UP_R4x_5326_HWSWKey[3])
@@ -113,27 +112,26 @@ namespace UpdateTool
 					 || (bslInfo_Save.HWSWkey[0] == LED_4fach_REG_R4x_5328_HWSWKey[0] && bslInfo_Save.HWSWkey[1] == LED_4fach_REG_R4x_5328_HWSWKey[1] && bslInfo_Save.HWSWkey[2] == LED_4fach_REG_R4x_5328_HWSWKey[2] && bslInfo_Save.HWSWkey[3] == LED_4fach_REG_R4x_5328_HWSWKey[3])
 				   )
 					{
-						History_LED_Controller_R4x cb = new History_LED_Controller_R4x();
+						History_LED_Controller_R4x releases = new History_LED_Controller_R4x();
 
-						List<int> rr = cb.Revision;
-						List<CurrentUsedHistory> demo2 = new List<CurrentUsedHistory>();
+						List<CurrentUsedHistory> newerReleases = new List<CurrentUsedHistory>();
 
-						foreach (int r in rr)
+						foreach (int r in releases.Revision)
 						{
 							if (r > FirmwareInDevice)
 							{
 								if (IsEnglish == false)
 								{
-									demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_DE[i] });
+									newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_DE[i] });
 								}
 								else
 								{
-									demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_ENG[i] });
+									newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_ENG[i] });
 								}
 							}
 							i++;
 						}
-						history.ItemsSource = demo2;
+						history.ItemsSource = newerReleases;
 					}
 					else if (  (bslInfo_Save.HWSWkey[0] == LED_2fach_UP_R5x_HWSWKey[0] && bslInfo_Save.HWSWkey[1] == LED_2fach_UP_R5x_HWSWKey[1] && bslInfo_Save.HWSWkey[2] == LED_2fach_UP_R5x_HWSWKey[2] && bslInfo_Save.HWSWkey[3] == LED_2fach_UP_R5x_HWSWKey[3])
 						 || (bslInfo_Save.HWSWkey[0] == LED_3fach_UP_R5x_HWSWKey[0] && bslInfo_Save.HWSWkey[1] == LED_3fach_UP_R5x_HWSWKey[1] && bslInfo_Save.HWSWkey[2] == LED_3fach_UP_R5x_HWSWKey[2] && bslInfo_Save.HWSWkey[3] == LED_3fach_UP_R5x_HWSWKey[3])
@@ -144,29 +142,28 @@ namespace UpdateTool
 				   )
 						{
 
-						History_LED_Controller_R5x cb = new History_LED_Controller_R5x();
+						History_LED_Controller_R5x releases = new History_LED_Controller_R5x();
 
-						List<int> rr = cb.Revision;
-						List<CurrentUsedHistory> demo2 = new List<CurrentUsedHistory>();
+						List<CurrentUsedHistory> newerReleases = new List<CurrentUsedHistory>();
 
-						foreach (int r in rr)
+						foreach (int r in releases.Revision)
 						{
 							if (r > FirmwareInDevice)
 							{
 								if (IsEnglish == false)
 								{
-									demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_DE[i] });
+									newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_DE[i] });
 								}
 								else
 								{
-									demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_ENG[i] });
+									newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_ENG[i] });
 								}
 							}
 							i++;
 						}
 
 
-						history.ItemsSource = demo2;
+						history.ItemsSource = newerReleases;
 
 					}
 				}
@@ -178,115 +175,111 @@ namespace UpdateTool
 					// other branches test the device parameter.
 					if (FirmwareInDevice>10 && FirmwareInDevice<40) //so soll es sein Logikmodul 1.2
 					{
-						History_Logik cb = new History_Logik();
+						History_Logik releases = new History_Logik();
 
-						List<int> rr = cb.Revision;
-						List<CurrentUsedHistory> demo2 = new List<CurrentUsedHistory>();
+						List<CurrentUsedHistory> newerReleases = new List<CurrentUsedHistory>();
 
-						foreach (int r in rr)
+						foreach (int r in releases.Revision)
 						{
 							if (r > FirmwareInDevice)
 							{
 								if (IsEnglish == false)
 								{
-									demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_DE[i]} );
+									newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_DE[i]} );
 								}
 								else
 								{
-									demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_ENG[i] });
+									newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_ENG[i] });
 								}
 							}
 							i++;
 						}
 
 
-						history.ItemsSource = demo2;
+						history.ItemsSource = newerReleases;
 					}
 				}
 				else if (device.Product.ToString().Contains("SCN-SAFE.01"))
 				{
 					// The safety module has a single history, and no hardware key check is made.
-					History_Safety cb = new History_Safety();
+					History_Safety releases = new History_Safety();
 
-					List<int> rr = cb.Revision;
-					List<CurrentUsedHistory> demo2 = new List<CurrentUsedHistory>();
+					List<CurrentUsedHistory> newerReleases = new List<CurrentUsedHistory>();
 
-					foreach (int r in rr)
+					foreach (int r in releases.Revision)
 					{
 						if (r > FirmwareInDevice)
 						{
 							if (IsEnglish == false)
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_DE[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_DE[i] });
 							}
 							else
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_ENG[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_ENG[i] });
 							}
 						}
 						i++;
 					}
 
 
-					history.ItemsSource = demo2;
+					history.ItemsSource = newerReleases;
 
 				}
 				else if (device.Product.ToString().Contains("BE-GTL"))
 				{
 					// BE-GTL shares the History_Taster_Glastaster_Light history with the BE-TAL
 					// branch below.
-					History_Taster_Glastaster_Light cb = new History_Taster_Glastaster_Light();
+					History_Taster_Glastaster_Light releases = new History_Taster_Glastaster_Light();
 
-					List<int> rr = cb.Revision;
-					List<CurrentUsedHistory> demo2 = new List<CurrentUsedHistory>();
+					List<CurrentUsedHistory> newerReleases = new List<CurrentUsedHistory>();
 
-					foreach (int r in rr)
+					foreach (int r in releases.Revision)
 					{
 						if (r > FirmwareInDevice)
 						{
 							if (IsEnglish == false)
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_DE[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_DE[i] });
 							}
 							else
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_ENG[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_ENG[i] });
 							}
 						}
 						i++;
 					}
 
 
-					history.ItemsSource = demo2;
+					history.ItemsSource = newerReleases;
 
 				}
 				else if (device.Product.ToString().Contains("BE-TAL55") || device.Product.ToString().Contains("BE-TAL63") || device.Product.ToString().Contains("BE-TAL60"))  // Glastaster LIGHT
 				{
 					// Same history class as the BE-GTL branch, so both product families show
 					// identical release lists.
-					History_Taster_Glastaster_Light cb = new History_Taster_Glastaster_Light();
+					History_Taster_Glastaster_Light releases = new History_Taster_Glastaster_Light();
 
-					List<int> rr = cb.Revision;
-					List<CurrentUsedHistory> demo2 = new List<CurrentUsedHistory>();
+					List<CurrentUsedHistory> newerReleases = new List<CurrentUsedHistory>();
 
-					foreach (int r in rr)
+					foreach (int r in releases.Revision)
 					{
 						if (r > FirmwareInDevice)
 						{
 							if (IsEnglish == false)
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_DE[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_DE[i] });
 							}
 							else
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_ENG[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_ENG[i] });
 							}
 						}
 						i++;
 					}
 
 
-					history.ItemsSource = demo2;
+					history.ItemsSource = newerReleases;
 
 				}
 				else if (device.Product.ToString().Contains("AKD-0201.02") || device.Product.ToString().Contains("AKD-0401.02"))
@@ -298,58 +291,56 @@ namespace UpdateTool
 					if (bslInfo_Save.HWSWkey[0] == Dimmer230V_2fach_HWSWKey[0] && bslInfo_Save.HWSWkey[1] == Dimmer230V_2fach_HWSWKey[1] && bslInfo_Save.HWSWkey[2] == Dimmer230V_2fach_HWSWKey[2] && bslInfo_Save.HWSWkey[3] == Dimmer230V_2fach_HWSWKey[3]
 					  || bslInfo_Save.HWSWkey[0] == Dimmer230V_4fach_HWSWKey[0] && bslInfo_Save.HWSWkey[1] == Dimmer230V_4fach_HWSWKey[1] && bslInfo_Save.HWSWkey[2] == Dimmer230V_4fach_HWSWKey[2] && bslInfo_Save.HWSWkey[3] == Dimmer230V_4fach_HWSWKey[3])
 					{
-						History_Dimmer_230V cb = new History_Dimmer_230V();
+						History_Dimmer_230V releases = new History_Dimmer_230V();
 
-						List<int> rr = cb.Revision;
-						List<CurrentUsedHistory> demo2 = new List<CurrentUsedHistory>();
+						List<CurrentUsedHistory> newerReleases = new List<CurrentUsedHistory>();
 
-						foreach (int r in rr)
+						foreach (int r in releases.Revision)
 						{
 							if (r > FirmwareInDevice)
 							{
 								if (IsEnglish == false)
 								{
-									demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_DE[i] });
+									newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_DE[i] });
 								}
 								else
 								{
-									demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_ENG[i] });
+									newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_ENG[i] });
 								}
 							}
 							i++;
 						}
 
 
-						history.ItemsSource = demo2;
+						history.ItemsSource = newerReleases;
 					}
 					else if (bslInfo_Save.HWSWkey[0] == Dimmer230V_2fach_525x_HWSWKey[0] && bslInfo_Save.HWSWkey[1] == Dimmer230V_2fach_525x_HWSWKey[1] && bslInfo_Save.HWSWkey[2] == Dimmer230V_2fach_525x_HWSWKey[2] && bslInfo_Save.HWSWkey[3] == Dimmer230V_2fach_525x_HWSWKey[3]
 					  || bslInfo_Save.HWSWkey[0] == Dimmer230V_4fach_525x_HWSWKey[0] && bslInfo_Save.HWSWkey[1] == Dimmer230V_4fach_525x_HWSWKey[1] && bslInfo_Save.HWSWkey[2] == Dimmer230V_4fach_525x_HWSWKey[2] && bslInfo_Save.HWSWkey[3] == Dimmer230V_4fach_525x_HWSWKey[3])
 					{
 						// Chosen only for the 525x keys. A device whose key matches neither pair
 						// is left without a new table.
-						History_Dimmer_230V_525x cb = new History_Dimmer_230V_525x();
+						History_Dimmer_230V_525x releases = new History_Dimmer_230V_525x();
 
-						List<int> rr = cb.Revision;
-						List<CurrentUsedHistory> demo2 = new List<CurrentUsedHistory>();
+						List<CurrentUsedHistory> newerReleases = new List<CurrentUsedHistory>();
 
-						foreach (int r in rr)
+						foreach (int r in releases.Revision)
 						{
 							if (r > FirmwareInDevice)
 							{
 								if (IsEnglish == false)
 								{
-									demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_DE[i] });
+									newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_DE[i] });
 								}
 								else
 								{
-									demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_ENG[i] });
+									newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_ENG[i] });
 								}
 							}
 							i++;
 						}
 
 
-						history.ItemsSource = demo2;
+						history.ItemsSource = newerReleases;
 					}
 				}
 				else if (device.Product.ToString().Contains("SCN-P360E3.03"))
@@ -357,29 +348,28 @@ namespace UpdateTool
 					// This test has to come before the SCN-P360D3 / SCN-P360K3 branch only if a
 					// product text could contain both codes. As written, the E3 code does not
 					// contain either of them.
-					History_Präsenzmelder_E3 cb = new History_Präsenzmelder_E3();
+					History_Präsenzmelder_E3 releases = new History_Präsenzmelder_E3();
 
-					List<int> rr = cb.Revision;
-					List<CurrentUsedHistory> demo2 = new List<CurrentUsedHistory>();
+					List<CurrentUsedHistory> newerReleases = new List<CurrentUsedHistory>();
 
-					foreach (int r in rr)
+					foreach (int r in releases.Revision)
 					{
 						if (r > FirmwareInDevice)
 						{
 							if (IsEnglish == false)
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_DE[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_DE[i] });
 							}
 							else
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_ENG[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_ENG[i] });
 							}
 						}
 						i++;
 					}
 
 
-					history.ItemsSource = demo2;
+					history.ItemsSource = newerReleases;
 				}
 
 				else if (device.Product.ToString().Contains("SCN-BWM55.02") || device.Product.ToString().Contains("SCN-BWM55.G2") || device.Product.ToString().Contains("SCN-BWM55T.02") || device.Product.ToString().Contains("SCN-BWM55T.G2") || device.Product.ToString().Contains("SCN-BWM60.02")
@@ -387,29 +377,28 @@ namespace UpdateTool
 				{
 					// All listed motion detector variants, G2 and T versions included, share one
 					// history.
-					History_Bewegungsmelder cb = new History_Bewegungsmelder();
+					History_Bewegungsmelder releases = new History_Bewegungsmelder();
 
-					List<int> rr = cb.Revision;
-					List<CurrentUsedHistory> demo2 = new List<CurrentUsedHistory>();
+					List<CurrentUsedHistory> newerReleases = new List<CurrentUsedHistory>();
 
-					foreach (int r in rr)
+					foreach (int r in releases.Revision)
 					{
 						if (r > FirmwareInDevice)
 						{
 							if (IsEnglish == false)
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_DE[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_DE[i] });
 							}
 							else
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_ENG[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_ENG[i] });
 							}
 						}
 						i++;
 					}
 
 
-					history.ItemsSource = demo2;
+					history.ItemsSource = newerReleases;
 				}
 				else if (device.Product.ToString().Contains("SCN-TFS55") || device.Product.ToString().Contains("SCN-TFS63") || device.Product.ToString().Contains("SCN-TFS60")
 					 || device.Product.ToString().Contains("SCN-RTR55S") || device.Product.ToString().Contains("SCN-RTR63S") || device.Product.ToString().Contains("SCN-RTR60S") || device.Product.ToString().Contains("SCN-RTN55S") || device.Product.ToString().Contains("SCN-RTN63S") || device.Product.ToString().Contains("SCN-RTN60S") 
@@ -418,27 +407,26 @@ namespace UpdateTool
 					// Temperature sensors and room controllers share one history. The match uses
 					// prefixes without a version suffix, so any later variant whose product text
 					// starts with these codes also lands here.
-					History_Raumtemperaturregler cb = new History_Raumtemperaturregler();
+					History_Raumtemperaturregler releases = new History_Raumtemperaturregler();
 
-					List<int> rr = cb.Revision;
-					List<CurrentUsedHistory> demo2 = new List<CurrentUsedHistory>();
+					List<CurrentUsedHistory> newerReleases = new List<CurrentUsedHistory>();
 
-					foreach (int r in rr)
+					foreach (int r in releases.Revision)
 					{
 						if (r > FirmwareInDevice)
 						{
 							if (IsEnglish == false)
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_DE[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_DE[i] });
 							}
 							else
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_ENG[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_ENG[i] });
 							}
 						}
 						i++;
 					}
-					history.ItemsSource = demo2;
+					history.ItemsSource = newerReleases;
 				
 				}
 				else if (device.Product.ToString().Contains("SCN-P360D4") || device.Product.ToString().Contains("SCN-P360K4") || device.Product.ToString().Contains("SCN-P360D3")
@@ -446,58 +434,56 @@ namespace UpdateTool
 				{
 					// Presence detectors of the D3/D4/K3/K4 types and the G360 variants share one
 					// history. SCN-P360E3.03 is handled by its own branch above.
-					History_Präsenzmelder cb = new History_Präsenzmelder();
+					History_Präsenzmelder releases = new History_Präsenzmelder();
 
-					List<int> rr = cb.Revision;
-					List<CurrentUsedHistory> demo2 = new List<CurrentUsedHistory>();
+					List<CurrentUsedHistory> newerReleases = new List<CurrentUsedHistory>();
 
-					foreach (int r in rr)
+					foreach (int r in releases.Revision)
 					{
 						if (r > FirmwareInDevice)
 						{
 							if (IsEnglish == false)
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_DE[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_DE[i] });
 							}
 							else
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_ENG[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_ENG[i] });
 							}
 						}
 						i++;
 					}
 
 
-					history.ItemsSource = demo2;
+					history.ItemsSource = newerReleases;
 				}
 	
 				else if (device.Product.ToString().Contains("AKI-0416.04") || device.Product.ToString().Contains("AKI-0816.04") || device.Product.ToString().Contains("AKI-1216.04"))
 				{
 					// Switch actuator AKI of 4, 8 and 12 channels share one history without a
 					// hardware key check.
-					History_Switch_Actuator_AKI cb = new History_Switch_Actuator_AKI();
+					History_Switch_Actuator_AKI releases = new History_Switch_Actuator_AKI();
 
-					List<int> rr = cb.Revision;
-					List<CurrentUsedHistory> demo2 = new List<CurrentUsedHistory>();
+					List<CurrentUsedHistory> newerReleases = new List<CurrentUsedHistory>();
 
-					foreach (int r in rr)
+					foreach (int r in releases.Revision)
 					{
 						if (r > FirmwareInDevice)
 						{
 							if (IsEnglish == false)
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_DE[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_DE[i] });
 							}
 							else
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_ENG[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_ENG[i] });
 							}
 						}
 						i++;
 					}
 
 
-					history.ItemsSource = demo2;
+					history.ItemsSource = newerReleases;
 				}
 				else if (device.Product.ToString().Contains("AKH-0400.03") || device.Product.ToString().Contains("AKH-0600.03") || device.Product.ToString().Contains("AKH-0800.03"))
 				{
@@ -507,220 +493,212 @@ namespace UpdateTool
 					  || bslInfo_Save.HWSWkey[0] == Heizungsaktoren_AKH_0600_03_HWSWKey[0] && bslInfo_Save.HWSWkey[1] == Heizungsaktoren_AKH_0600_03_HWSWKey[1] && bslInfo_Save.HWSWkey[2] == Heizungsaktoren_AKH_0600_03_HWSWKey[2] && bslInfo_Save.HWSWkey[3] == Heizungsaktoren_AKH_0600_03_HWSWKey[3]
 					  || bslInfo_Save.HWSWkey[0] == Heizungsaktoren_AKH_0800_03_HWSWKey[0] && bslInfo_Save.HWSWkey[1] == Heizungsaktoren_AKH_0800_03_HWSWKey[1] && bslInfo_Save.HWSWkey[2] == Heizungsaktoren_AKH_0800_03_HWSWKey[2] && bslInfo_Save.HWSWkey[3] == Heizungsaktoren_AKH_0800_03_HWSWKey[3])
 					{
-						History_Heizungsaktor cb = new History_Heizungsaktor();
+						History_Heizungsaktor releases = new History_Heizungsaktor();
 
-						List<int> rr = cb.Revision;
-						List<CurrentUsedHistory> demo2 = new List<CurrentUsedHistory>();
+						List<CurrentUsedHistory> newerReleases = new List<CurrentUsedHistory>();
 
-						foreach (int r in rr)
+						foreach (int r in releases.Revision)
 						{
 							if (r > FirmwareInDevice)
 							{
 								if (IsEnglish == false)
 								{
-									demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_DE[i] });
+									newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_DE[i] });
 								}
 								else
 								{
-									demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_ENG[i] });
+									newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_ENG[i] });
 								}
 							}
 							i++;
 						}
 
 
-						history.ItemsSource = demo2;
+						history.ItemsSource = newerReleases;
 					}
 					else if (bslInfo_Save.HWSWkey[0] == Heizungsaktoren_AKH_0400_03_525x_HWSWKey[0] && bslInfo_Save.HWSWkey[1] == Heizungsaktoren_AKH_0400_03_525x_HWSWKey[1] && bslInfo_Save.HWSWkey[2] == Heizungsaktoren_AKH_0400_03_525x_HWSWKey[2] && bslInfo_Save.HWSWkey[3] == Heizungsaktoren_AKH_0400_03_525x_HWSWKey[3]
 					  || bslInfo_Save.HWSWkey[0] == Heizungsaktoren_AKH_0600_03_525x_HWSWKey[0] && bslInfo_Save.HWSWkey[1] == Heizungsaktoren_AKH_0600_03_525x_HWSWKey[1] && bslInfo_Save.HWSWkey[2] == Heizungsaktoren_AKH_0600_03_525x_HWSWKey[2] && bslInfo_Save.HWSWkey[3] == Heizungsaktoren_AKH_0600_03_525x_HWSWKey[3]
 					  || bslInfo_Save.HWSWkey[0] == Heizungsaktoren_AKH_0800_03_525x_HWSWKey[0] && bslInfo_Save.HWSWkey[1] == Heizungsaktoren_AKH_0800_03_525x_HWSWKey[1] && bslInfo_Save.HWSWkey[2] == Heizungsaktoren_AKH_0800_03_525x_HWSWKey[2] && bslInfo_Save.HWSWkey[3] == Heizungsaktoren_AKH_0800_03_525x_HWSWKey[3])
 					{
 						// Selected only for the 525x keys of the three AKH sizes.
-						History_Heizungsaktor_525x cb = new History_Heizungsaktor_525x();
+						History_Heizungsaktor_525x releases = new History_Heizungsaktor_525x();
 
-						List<int> rr = cb.Revision;
-						List<CurrentUsedHistory> demo2 = new List<CurrentUsedHistory>();
+						List<CurrentUsedHistory> newerReleases = new List<CurrentUsedHistory>();
 
-						foreach (int r in rr)
+						foreach (int r in releases.Revision)
 						{
 							if (r > FirmwareInDevice)
 							{
 								if (IsEnglish == false)
 								{
-									demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_DE[i] });
+									newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_DE[i] });
 								}
 								else
 								{
-									demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_ENG[i] });
+									newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_ENG[i] });
 								}
 							}
 							i++;
 						}
 
 
-						history.ItemsSource = demo2;
+						history.ItemsSource = newerReleases;
 					}
 
 				}
 				else if(device.Product.ToString().Contains("JAL-0410M") || device.Product.ToString().Contains("JAL-0810M"))
 				{
 					// JAL-0410M and JAL-0810M share one history.
-					History_JAL_M cb = new History_JAL_M();
+					History_JAL_M releases = new History_JAL_M();
 
-					List<int> rr = cb.Revision;
-					List<CurrentUsedHistory> demo2 = new List<CurrentUsedHistory>();
+					List<CurrentUsedHistory> newerReleases = new List<CurrentUsedHistory>();
 
-					foreach (int r in rr)
+					foreach (int r in releases.Revision)
 					{
 						if (r > FirmwareInDevice)
 						{
 							if (IsEnglish == false)
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_DE[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_DE[i] });
 							}
 							else
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_ENG[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_ENG[i] });
 							}
 						}
 						i++;
 					}
 
 
-					history.ItemsSource = demo2;
+					history.ItemsSource = newerReleases;
 				}
 				else if (device.Product.ToString().Contains("SCN-RTC20.02"))
 				{
-					History_RTC20_02 cb = new History_RTC20_02();
+					History_RTC20_02 releases = new History_RTC20_02();
 
-					List<int> rr = cb.Revision;
-					List<CurrentUsedHistory> demo2 = new List<CurrentUsedHistory>();
+					List<CurrentUsedHistory> newerReleases = new List<CurrentUsedHistory>();
 
-					foreach (int r in rr)
+					foreach (int r in releases.Revision)
 					{
 						if (r > FirmwareInDevice)
 						{
 							if (IsEnglish == false)
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_DE[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_DE[i] });
 							}
 							else
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_ENG[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_ENG[i] });
 							}
 						}
 						i++;
 					}
 
 
-					history.ItemsSource = demo2;
+					history.ItemsSource = newerReleases;
 				}
 				else if (device.Product.ToString().Contains("AKU-02UP.03") || device.Product.ToString().Contains("AKU-B2UP.03") || device.Product.ToString().Contains("AKU-0416.03") || device.Product.ToString().Contains("AKU-0616.03") || device.Product.ToString().Contains("AKU-0816.03")
 						 || device.Product.ToString().Contains("AKU-1616.03") || device.Product.ToString().Contains("AKU-2416.03") )
 				{
 					// All listed AKU .03 variants share one history.
-					History_Universalaktor_03 cb = new History_Universalaktor_03();
+					History_Universalaktor_03 releases = new History_Universalaktor_03();
 
-					List<int> rr = cb.Revision;
-					List<CurrentUsedHistory> demo2 = new List<CurrentUsedHistory>();
+					List<CurrentUsedHistory> newerReleases = new List<CurrentUsedHistory>();
 
-					foreach (int r in rr)
+					foreach (int r in releases.Revision)
 					{
 						if (r > FirmwareInDevice)
 						{
 							if (IsEnglish == false)
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_DE[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_DE[i] });
 							}
 							else
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_ENG[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_ENG[i] });
 							}
 						}
 						i++;
 					}
 
 
-					history.ItemsSource = demo2;
+					history.ItemsSource = newerReleases;
 				}
 				else if (device.Product.ToString().Contains("SCN-RT8REG.02"))
 				{
-					History_RTR8fach_02 cb = new History_RTR8fach_02();
+					History_RTR8fach_02 releases = new History_RTR8fach_02();
 
-					List<int> rr = cb.Revision;
-					List<CurrentUsedHistory> demo2 = new List<CurrentUsedHistory>();
+					List<CurrentUsedHistory> newerReleases = new List<CurrentUsedHistory>();
 
-					foreach (int r in rr)
+					foreach (int r in releases.Revision)
 					{
 						if (r > FirmwareInDevice)
 						{
 							if (IsEnglish == false)
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_DE[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_DE[i] });
 							}
 							else
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_ENG[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_ENG[i] });
 							}
 						}
 						i++;
 					}
 
 
-					history.ItemsSource = demo2;
+					history.ItemsSource = newerReleases;
 				}
 				else if (device.Product.ToString().Contains("BE-JTA5504.01"))
 				{
-					History_BE_JTA5504 cb = new History_BE_JTA5504();
+					History_BE_JTA5504 releases = new History_BE_JTA5504();
 
-					List<int> rr = cb.Revision;
-					List<CurrentUsedHistory> demo2 = new List<CurrentUsedHistory>();
+					List<CurrentUsedHistory> newerReleases = new List<CurrentUsedHistory>();
 
-					foreach (int r in rr)
+					foreach (int r in releases.Revision)
 					{
 						if (r > FirmwareInDevice)
 						{
 							if (IsEnglish == false)
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_DE[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_DE[i] });
 							}
 							else
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_ENG[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_ENG[i] });
 							}
 						}
 						i++;
 					}
 
 
-					history.ItemsSource = demo2;
+					history.ItemsSource = newerReleases;
 				}
 
 				else if (device.Product.ToString().Contains("SCN-CO2MGS.02"))
 				{
-					History_CO2_Sensor cb = new History_CO2_Sensor();
+					History_CO2_Sensor releases = new History_CO2_Sensor();
 
-					List<int> rr = cb.Revision;
-					List<CurrentUsedHistory> demo2 = new List<CurrentUsedHistory>();
+					List<CurrentUsedHistory> newerReleases = new List<CurrentUsedHistory>();
 
-					foreach (int r in rr)
+					foreach (int r in releases.Revision)
 					{
 						if (r > FirmwareInDevice)
 						{
 							if (IsEnglish == false)
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_DE[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_DE[i] });
 							}
 							else
 							{
-								demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_ENG[i] });
+								newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_ENG[i] });
 							}
 						}
 						i++;
 					}
 
 
-					history.ItemsSource = demo2;
+					history.ItemsSource = newerReleases;
 				}
 				else if (device.Product.ToString().Contains("SCN-RTRG"))
 				{
@@ -729,58 +707,56 @@ namespace UpdateTool
 					// device with any other key leaves the table unchanged.
 					if (bslInfo_Save.HWSWkey[0] == Regler_Glas_Smart_SCN_RTRGx_5328_HWSWKey[0] && bslInfo_Save.HWSWkey[1] == Regler_Glas_Smart_SCN_RTRGx_5328_HWSWKey[1] && bslInfo_Save.HWSWkey[2] == Regler_Glas_Smart_SCN_RTRGx_5328_HWSWKey[2] && bslInfo_Save.HWSWkey[3] == Regler_Glas_Smart_SCN_RTRGx_5328_HWSWKey[3])   //SCN-RTRGx-05328
 					{
-						History_GlasRTRSmart_5328 cb = new History_GlasRTRSmart_5328();
+						History_GlasRTRSmart_5328 releases = new History_GlasRTRSmart_5328();
 
-						List<int> rr = cb.Revision;
-						List<CurrentUsedHistory> demo2 = new List<CurrentUsedHistory>();
+						List<CurrentUsedHistory> newerReleases = new List<CurrentUsedHistory>();
 
-						foreach (int r in rr)
+						foreach (int r in releases.Revision)
 						{
 							if (r > FirmwareInDevice)
 							{
 								if (IsEnglish == false)
 								{
-									demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_DE[i] });
+									newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_DE[i] });
 								}
 								else
 								{
-									demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_ENG[i] });
+									newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_ENG[i] });
 								}
 							}
 							i++;
 						}
 
 
-						history.ItemsSource = demo2;
+						history.ItemsSource = newerReleases;
 					}
 					else if (bslInfo_Save.HWSWkey[0] == Regler_Glas_Smart_SCN_RTRGx_563x_HWSWKey[0] && bslInfo_Save.HWSWkey[1] == Regler_Glas_Smart_SCN_RTRGx_563x_HWSWKey[1] && bslInfo_Save.HWSWkey[2] == Regler_Glas_Smart_SCN_RTRGx_563x_HWSWKey[2] && bslInfo_Save.HWSWkey[3] == Regler_Glas_Smart_SCN_RTRGx_563x_HWSWKey[3]
 					  || bslInfo_Save.HWSWkey[0] == Regler_Glas_Smart_SCN_RTRGx_6433_HWSWKey[0] && bslInfo_Save.HWSWkey[1] == Regler_Glas_Smart_SCN_RTRGx_6433_HWSWKey[1] && bslInfo_Save.HWSWkey[2] == Regler_Glas_Smart_SCN_RTRGx_6433_HWSWKey[2] && bslInfo_Save.HWSWkey[3] == Regler_Glas_Smart_SCN_RTRGx_6433_HWSWKey[3])
 					{
 						// Two key variants map to this history, so a release listed here applies
 						// to both.
-						History_GlasRTRSmart cb = new History_GlasRTRSmart();
+						History_GlasRTRSmart releases = new History_GlasRTRSmart();
 
-						List<int> rr = cb.Revision;
-						List<CurrentUsedHistory> demo2 = new List<CurrentUsedHistory>();
+						List<CurrentUsedHistory> newerReleases = new List<CurrentUsedHistory>();
 
-						foreach (int r in rr)
+						foreach (int r in releases.Revision)
 						{
 							if (r > FirmwareInDevice)
 							{
 								if (IsEnglish == false)
 								{
-									demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_DE[i] });
+									newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_DE[i] });
 								}
 								else
 								{
-									demo2.Add(new CurrentUsedHistory { Revision = r, Date = cb.Date[i], Fixes = cb.Fixes_ENG[i] });
+									newerReleases.Add(new CurrentUsedHistory { Revision = r, Date = releases.Date[i], Fixes = releases.Fixes_ENG[i] });
 								}
 							}
 							i++;
 						}
 
 
-						history.ItemsSource = demo2;
+						history.ItemsSource = newerReleases;
 					}
 				}
 			}

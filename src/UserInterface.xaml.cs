@@ -846,109 +846,109 @@ namespace UpdateTool
         /// Maps the family byte, byte 0 of the order ID, to the order number prefix. Unknown codes
         /// give "xxx-", so the result is never empty. Codes 0x46 and 0x70 both give "STV-".
         /// </summary>
-        public string Konvertierung_Art(int Arr)
+        public string Konvertierung_Art(int code)
         {
-            string Firmware_Device = "xxx-";
-            switch (Arr)
+            string prefix = "xxx-";
+            switch (code)
             {
                 case 0x11: //Aktoren
                     {
-                        Firmware_Device = "AMI-";
+                        prefix = "AMI-";
                         break;
                     }
                 case 0x12: //Aktoren
                     {
-                        Firmware_Device = "AMS-";
+                        prefix = "AMS-";
                         break;
                     }
                 case 0x13: //Aktoren
                     {
-                        Firmware_Device = "AKI-";
+                        prefix = "AKI-";
                         break;
                     }
                 case 0x14: //Aktoren
                     {
-                        Firmware_Device = "AKK-";
+                        prefix = "AKK-";
                         break;
                     }
                 case 0x15: //Aktoren
                     {
-                        Firmware_Device = "AKS-";
+                        prefix = "AKS-";
                         break;
                     }
                 case 0x16: //Aktoren
                     {
-                        Firmware_Device = "AZI-";
+                        prefix = "AZI-";
                         break;
                     }
 
                 case 0x21: //Dimmer
                     {
-                        Firmware_Device = "AKD-";
+                        prefix = "AKD-";
                         break;
                     }
                 case 0x22: //Heizkörper
                     {
-                        Firmware_Device = "AKH-";
+                        prefix = "AKH-";
                         break;
                     }
                 case 0x23: //Universalaktor
                     {
-                        Firmware_Device = "AKU-";
+                        prefix = "AKU-";
                         break;
                     }
                 case 0x30: //BeMe
                     {
-                        Firmware_Device = "BE-";
+                        prefix = "BE-";
                         break;
                     }
                 case 0x40: //Funk
                     {
-                        Firmware_Device = "RF-";
+                        prefix = "RF-";
                         break;
                     }
                 case 0x46: //Schalt/Taster
                     {
-                        Firmware_Device = "STV-";
+                        prefix = "STV-";
                         break;
                     }
                 case 0x47: //Schalt/Taster
                     {
-                        Firmware_Device = "STC-";
+                        prefix = "STC-";
                         break;
                     }
                 case 0x48:
                     {
-                        Firmware_Device = "STR-";
+                        prefix = "STR-";
                         break;
                     }
                 case 0x50: //Sensor
                     {
-                        Firmware_Device = "SCN-";
+                        prefix = "SCN-";
                         break;
                     }
                 case 0x5A: //All In One
                     {
-                        Firmware_Device = "AIO-";
+                        prefix = "AIO-";
                         break;
                     }
                 case 0x60: //Jalousie
                     {
-                        Firmware_Device = "JAL-";
+                        prefix = "JAL-";
                         break;
                     }
                 case 0x70: //Schalt/Taster
                     {
-                        Firmware_Device = "STV-";
+                        prefix = "STV-";
                         break;
                     }
                 case 0x80:
                     {
-                        Firmware_Device = "VC-";
+                        prefix = "VC-";
                         break;
                     }
             }
-            return Firmware_Device;
+            return prefix;
         }
 
         /// <summary>
@@ -956,198 +956,198 @@ namespace UpdateTool
         /// only. Any other byte gives an empty string, so it drops out of the order number instead
         /// of failing.
         /// </summary>
-        public string Konvertierung_ASCII(int Arr)
+        public string Konvertierung_ASCII(int code)
         {
-            string Firmware_Device = "";
-            switch (Arr)
+            string character = "";
+            switch (code)
             {
                 case 0x20:
                     {
-                        Firmware_Device = " ";
+                        character = " ";
                         break;
                     }
                 case 0x30:
                     {
-                        Firmware_Device = "0";
+                        character = "0";
                         break;
                     }
                 case 0x31:
                     {
-                        Firmware_Device = "1";
+                        character = "1";
                         break;
                     }
                 case 0x32:
                     {
-                        Firmware_Device = "2";
+                        character = "2";
                         break;
                     }
                 case 0x33:
                     {
-                        Firmware_Device = "3";
+                        character = "3";
                         break;
                     }
                 case 0x34:
                     {
-                        Firmware_Device = "4";
+                        character = "4";
                         break;
                     }
                 case 0x35:
                     {
-                        Firmware_Device = "5";
+                        character = "5";
                         break;
                     }
                 case 0x36:
                     {
-                        Firmware_Device = "6";
+                        character = "6";
                         break;
                     }
                 case 0x37:
                     {
-                        Firmware_Device = "7";
+                        character = "7";
                         break;
                     }
                 case 0x38:
                     {
-                        Firmware_Device = "8";
+                        character = "8";
                         break;
                     }
                 case 0x39:
                     {
-                        Firmware_Device = "9";
+                        character = "9";
                         break;
                     }
                 case 0x41:
                     {
-                        Firmware_Device = "A";
+                        character = "A";
                         break;
                     }
                 case 0x42:
                     {
-                        Firmware_Device = "B";
+                        character = "B";
                         break;
                     }
                 case 0x43:
                     {
-                        Firmware_Device = "C";
+                        character = "C";
                         break;
                     }
                 case 0x44:
                     {
-                        Firmware_Device = "D";
+                        character = "D";
                         break;
                     }
                 case 0x45:
                     {
-                        Firmware_Device = "E";
+                        character = "E";
                         break;
                     }
                 case 0x46:
                     {
-                        Firmware_Device = "F";
+                        character = "F";
                         break;
                     }
                 case 0x47:
                     {
-                        Firmware_Device = "G";
+                        character = "G";
                         break;
                     }
                 case 0x48:
                     {
-                        Firmware_Device = "H";
+                        character = "H";
                         break;
                     }
                 case 0x49:
                     {
-                        Firmware_Device = "I";
+                        character = "I";
                         break;
                     }
                 case 0x4A:
                     {
-                        Firmware_Device = "J";
+                        character = "J";
                         break;
                     }
                 case 0x4B:
                     {
-                        Firmware_Device = "K";
+                        character = "K";
                         break;
                     }
                 case 0x4C:
                     {
-                        Firmware_Device = "L";
+                        character = "L";
                         break;
                     }
                 case 0x4D:
                     {
-                        Firmware_Device = "M";
+                        character = "M";
                         break;
                     }
                 case 0x4E:
                     {
-                        Firmware_Device = "N";
+                        character = "N";
                         break;
                     }
                 case 0x4F:
                     {
-                        Firmware_Device = "O";
+                        character = "O";
                         break;
                     }
                 case 0x50:
                     {
-                        Firmware_Device = "P";
+                        character = "P";
                         break;
                     }
                 case 0x51:
                     {
-                        Firmware_Device = "Q";
+                        character = "Q";
                         break;
                     }
                 case 0x52:
                     {
-                        Firmware_Device = "R";
+                        character = "R";
                         break;
                     }
                 case 0x53:
                     {
-                        Firmware_Device = "S";
+                        character = "S";
                         break;
                     }
                 case 0x54:
                     {
-                        Firmware_Device = "T";
+                        character = "T";
                         break;
                     }
                 case 0x55:
                     {
-                        Firmware_Device = "U";
+                        character = "U";
                         break;
                     }
                 case 0x56:
                     {
-                        Firmware_Device = "V";
+                        character = "V";
                         break;
                     }
                 case 0x57:
                     {
-                        Firmware_Device = "W";
+                        character = "W";
                         break;
                     }
                 case 0x58:
                     {
-                        Firmware_Device = "X";
+                        character = "X";
                         break;
                     }
                 case 0x59:
                     {
-                        Firmware_Device = "Y";
+                        character = "Y";
                         break;
                     }
                 case 0x5A:
                     {
-                        Firmware_Device = "Z";
+                        character = "Z";
                         break;
                     }
             }
-            return Firmware_Device;
+            return character;
         }
 
         private void Read_OrderID_worker_ProgressChanged(object sender, ProgressChangedEventArgs e)
