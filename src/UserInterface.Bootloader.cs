@@ -909,7 +909,7 @@ namespace UpdateTool
                 // A valid answer echoes the command byte with bit 0x80 set; for example, command
                 // 0x21 is answered with 0xA1. Bytes 1 to size-1 must then match the request
                 // exactly.
-                if (((byte)((byte)txData[0] | 0x80)) == ((byte)rxData[0]))
+                if ((byte)(txData[0] | 0x80) == rxData[0])
                 {
                     for (int i = 1; i < size; i++)
                     {
